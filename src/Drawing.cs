@@ -10,6 +10,11 @@ using Framework.Controls;
 
 namespace DXFEditor
 {
+	/// <summary>
+	/// Raised with plain EventArgs; the handler type carries no data.
+	/// </summary>
+	public delegate void DrawingModifiedEventHandler(object sender, EventArgs e);
+
 	public class Drawing
 	{
 		// Used for import progress bar statistics

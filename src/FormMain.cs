@@ -6,7 +6,6 @@ using System.ComponentModel;
 using DXFEditor.Entities;
 using DXFEditor.Tools;
 using DXFEditor.Controls;
-using DXFEditor.GUI;
 
 namespace DXFEditor
 {

@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Drawing.Drawing2D;
 using DXFEditor.Properties;
-using Platform;
-using DXFLibrary;
 
 namespace DXFEditor
 {

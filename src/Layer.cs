@@ -176,8 +176,8 @@ namespace DXFEditor
 			{
 				foreach (Entity ent in list)
 				{
-					// Only entities in the Undeleted state are printed.
-					if (ent.State == EntityState.Undeleted)
+					// Only entities in the Normal state are printed.
+					if (ent.State == EntityState.Normal)
 					{
 						ent.Print(printArea);
 					}
@@ -384,7 +384,7 @@ namespace DXFEditor
 			{
 				RectangleF polylineBound = e.GetPolylineBounds();
 				PointF p0, p1;
-				if (direction == FormIndexLayer.DiagonalDirection.LeftBottomToRightUp)
+				if (direction == FormIndexLayer.DiagonalDirection.dLeftToRight)
 				{
 					p0 = new PointF(polylineBound.Left, polylineBound.Bottom);
 					p1 = new PointF(polylineBound.Right, polylineBound.Top);

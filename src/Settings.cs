@@ -25,6 +25,22 @@ namespace DXFEditor
 
 		public static Pen EditLinePen;
 
+		/// <summary>
+		/// Key codes of the keys that the pointer tool handles.
+		/// </summary>
+		public enum ViGlobalKeys
+		{
+			CircleDPC = Keys.Escape,
+			MoveDPV_L = Keys.Left,
+			MoveDPV_R = Keys.Right,
+			MoveDPV_U = Keys.Up,
+			MoveDPV_D = Keys.Down,
+			ZoomIn1_1 = Keys.Add,
+			ZoomIn2_1 = Keys.Oemplus,
+			ZoomOut1_1 = Keys.Subtract,
+			ZoomOut2_1 = Keys.OemMinus
+		}
+
 		public enum SelectShiftUsage
 		{
 			Add,

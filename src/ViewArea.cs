@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Data = DXFEditor.Data;
 using Tools = DXFEditor.Tools;
 using DXFEditor;
 using System.Drawing;

@@ -219,7 +219,7 @@ namespace DXFEditor.Entities
 		/// </summary>
 		public void Synchronize(ViewArea view)
 		{
-			if (view.Type == ViewType.Screen)
+			if (view.Type == ViewAreaType.Main)
 			{
 				if (recentlyDrawnPath.ContainsKey(view))
 				{

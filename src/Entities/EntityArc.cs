@@ -93,7 +93,7 @@ namespace DXFEditor.Entities
 			if(!this.ShouldDraw(view))
 				return false;
 
-			if(view.Type == ViewAreaType.ViewPort)
+			if(view.Type == ViewAreaType.Main)
 				this.lastDrawnOrigin = view.Origin; // store the current origin, for handling pans
 
 			// An arc one view unit across or smaller is skipped unless it is being inserted, so a
@@ -156,7 +156,7 @@ namespace DXFEditor.Entities
 			} // if not Edited && !ToolPointer
 			else // if Edited && ToolPointer
 			{
-				Pen p = new Pen(Color.Red, lineWidth);
+				Pen p = new Pen(System.Drawing.Color.Red, lineWidth);
 				Pen editPen = new Pen(Settings.EditLinePen.Color, Settings.EditLinePen.Width);
 				editPen.DashStyle = DashStyle.Dot;
 				Point center = view.ModelToView(this.point);

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml;
-using DXFEditor.GUI;
 using Flobbster.Windows.Forms;
 using DXFEditor.Tools;
 
@@ -103,7 +102,7 @@ namespace DXFEditor.Entities
 		{
 			if (!ShouldDraw(view))
 				return false;
-			if(view.Type == ViewType.LeftPlant)
+			if(view.Type == ViewAreaType.Main)
 				lastDrawnOrigin = view.Origin;
 			// Circles smaller than about a pixel are skipped, except while being inserted when the
 			// radius is not yet meaningful.
@@ -277,7 +276,7 @@ namespace DXFEditor.Entities
 		protected override bool PathHitTest(GraphicsPath path, Point point)
 		{
 			// A 5-pixel pen makes the outline clickable within a few pixels of the circle.
-			return path.IsOutlineVisible(point, new Pen(Color.White, 5.0f));
+			return path.IsOutlineVisible(point, new Pen(System.Drawing.Color.White, 5.0f));
 		}
 		/// <summary>
 		/// Evaluates if a circle intersects with a rectangle.

@@ -122,7 +122,7 @@ namespace DXFEditor.Entities
 			if( !ShouldDraw(view) )
 				return false;
 
-			if( view.Type == ViewType.Standard )
+			if( view.Type == ViewAreaType.Main )
 				lastDrawnOrigin = view.Origin;
 
 			Pen pen = GetDrawPen(view.CurrentDrawing);
@@ -618,7 +618,7 @@ namespace DXFEditor.Entities
 		{
 			// A point counts as a hit within a 5-pixel-wide band around any outline, or anywhere
 			// inside a filled region such as the text rectangle.
-			return	path.IsOutlineVisible( point, new Pen(Color.White, 5) ) ||
+			return	path.IsOutlineVisible( point, new Pen(System.Drawing.Color.White, 5) ) ||
 					path.IsVisible( point );
 		}
 

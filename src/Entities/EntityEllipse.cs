@@ -108,7 +108,7 @@ namespace DXFEditor.Entities
 		{	if(!ShouldDraw(view))
 				return false;
 
-			if( view.Type == ViewArea.ViewType.Main )
+			if( view.Type == ViewAreaType.Main )
 				lastDrawnOrigin = view.Origin;
 
 			Pen pen = GetDrawPen( view.CurrentDrawing );
@@ -286,7 +286,7 @@ namespace DXFEditor.Entities
 		}
 
 		protected override bool PathHitTest(GraphicsPath path, Point point)
-		{	return path.IsOutlineVisible(point, new Pen(Color.White, 5));
+		{	return path.IsOutlineVisible(point, new Pen(System.Drawing.Color.White, 5));
 		}
 
 		public override bool IntersectsWith(RectangleF rectangle, bool contained)

@@ -57,7 +57,7 @@ namespace DXFEditor.Entities
                 if (!this.ShouldDraw(view))
                     return false;
 
-                if (view.Type == ViewAreaType.ViewPort)
+                if (view.Type == ViewAreaType.Main)
                     this.lastDrawnOrigin = view.Origin; // store the current origin, for handling pans
 
                 Pen drawPen = this.GetDrawPen(view.CurrentDrawing);

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.ComponentModel;
 using System.Xml;
 using Flobbster.Windows.Forms;
-using DXFEditor.ScaleEnums;
 using DXFEditor.Tools;
 
 namespace DXFEditor.Entities
@@ -151,7 +150,7 @@ namespace DXFEditor.Entities
 			if(!ShouldDraw(view))
 				return false;
 
-			if(view.Type == ViewType.Model)
+			if(view.Type == ViewAreaType.Main)
 				lastDrawnOrigin = view.Origin;
 
 			Pen pen = GetDrawPen(view.CurrentDrawing);
@@ -345,7 +344,7 @@ namespace DXFEditor.Entities
 		{
 			// The outline is tested with a 5 pixel pen, so points within about 2.5 pixels of the
 			// line hit it.
-			return path.IsOutlineVisible(point, new Pen(Color.White, 5f));
+			return path.IsOutlineVisible(point, new Pen(System.Drawing.Color.White, 5f));
 		}
 
 		public override bool IntersectsWith(RectangleF rectangle, bool contained)

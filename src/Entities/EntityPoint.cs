@@ -30,7 +30,7 @@ namespace DXFEditor.Entities
 			{
 				return false;
 			}
-			if (view.Type == ViewType.Screen)
+			if (view.Type == ViewAreaType.Main)
 			{
 				lastDrawnOrigin = view.Origin;
 			}

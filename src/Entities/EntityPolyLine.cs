@@ -201,7 +201,7 @@ namespace DXFEditor.Entities
 			if (!ShouldDraw(view)) return false;
 
             // The origin is remembered only for the model view, not for other view types.
-            if (view.Type == ViewType.Model) lastDrawnOrigin = view.Origin;
+            if (view.Type == ViewAreaType.Main) lastDrawnOrigin = view.Origin;
 
 			int curX = 0, curY = 0;
 			int firstX = 0, firstY = 0;
@@ -466,7 +466,7 @@ namespace DXFEditor.Entities
 		{
             // The 5-pixel pen widens the outline, so a click within about 2 pixels of a segment
             // counts as a hit.
-            return path.IsOutlineVisible(point, new Pen(Color.White, 5));
+            return path.IsOutlineVisible(point, new Pen(System.Drawing.Color.White, 5));
 		}
 
 		/// <summary>

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml;
 using Flobbster.Windows.Forms;
-using DXFspec;
+using static DXFEditor.DXFspec;
 
 namespace DXFEditor.Entities
 {
@@ -85,7 +85,7 @@ namespace DXFEditor.Entities
 			base.FillPropertyTable(true);
 		}
 
-		public override Flobbster.Windows.Forms.PropertyTable GetProperties(DXFspec.LineTypeList lineTypes, bool onlyBasic)
+		public override Flobbster.Windows.Forms.PropertyTable GetProperties(LineTypeList lineTypes, bool onlyBasic)
 		{
 			if (!onlyBasic)
 			{
@@ -135,7 +135,7 @@ namespace DXFEditor.Entities
 			if (!ShouldDraw(view)) return false;
 			// Only the main view records the origin, so secondary views never overwrite the value
 			// used for editing.
-			if(view.Type == ViewArea.ViewType.Main)
+			if(view.Type == ViewAreaType.Main)
 			{
 				lastDrawnOrigin = view.Origin;
 			}

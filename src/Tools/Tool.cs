@@ -252,7 +252,7 @@ namespace DXFEditor.Tools
 		{
 			viewArea.CurrentDrawing.UnSelectAll();
 			viewArea.DoPainting();
-			viewArea.DoSelectionChangeEvent(new SelectionChangeEventArgs(SelectionChange.Clear));
+			viewArea.DoSelectionChangeEvent(null);
 		}
 		
 		public virtual void Draw()

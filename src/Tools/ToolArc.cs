@@ -114,7 +114,7 @@ namespace DXFEditor.Tools
                     if (view.ShowInserting && view.ActiveTool != null)
                     {
                         arc.Draw(view);
-                        if (view.Type != ViewType.Model)
+                        if (view.Type != ViewAreaType.Main)
                         {
                             view.PaintBackBuffer();
                         }
@@ -133,7 +133,7 @@ namespace DXFEditor.Tools
                         {
                             view.BackBuffer.DrawLine(Settings.EditLinePen, view.ModelToView(centerPoint), view.ModelToView(ep));
 
-                            if (view.Type != ViewType.Model)
+                            if (view.Type != ViewAreaType.Main)
                             {
                                 view.PaintBackBuffer();
                             }

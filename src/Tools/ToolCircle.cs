@@ -78,7 +78,7 @@ namespace DXFEditor.Tools
                 {
                     circle.Draw(view);
 
-                    if (view.Type != ViewType.Model)
+                    if (view.Type != ViewAreaType.Main)
                     {
                         view.PaintBackBuffer();
                     }

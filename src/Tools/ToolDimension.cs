@@ -90,7 +90,7 @@ namespace DXFEditor.Tools
 			{	foreach( ViewArea view in viewArea.CurrentDrawing.GetAllViews() )
 				{	if( view.ShowInserting && view.ActiveTool != null )
 					{	dimension.Draw(view);
-						if( view.Type != ViewArea.ViewType.Main )
+						if( view.Type != ViewAreaType.Main )
 							view.PaintBackBuffer();
 					}
 				}
@@ -101,7 +101,7 @@ namespace DXFEditor.Tools
 				{	if( view.ShowInserting && view.ActiveTool != null )
 					{	view.BackBuffer.DrawLine( Settings.EditLinePen, view.ModelToView( startPoint ),
 							view.ModelToView( p ) );
-						if( view.Type != ViewArea.ViewType.Main )
+						if( view.Type != ViewAreaType.Main )
 							view.PaintBackBuffer();
 					}
 				}

@@ -137,7 +137,7 @@ namespace DXFEditor.Tools
                         ellipse.Draw(view);
                         // The screen view is painted by the caller, so only the other views are
                         // painted here to avoid painting twice.
-                        if (view.Type != ViewArea.ViewAreaType.Screen)
+                        if (view.Type != ViewAreaType.Main)
                         {
                             view.PaintBackBuffer();
                         }
@@ -154,7 +154,7 @@ namespace DXFEditor.Tools
                     {
                         view.BackBuffer.DrawLine(Settings.EditLinePen, view.ModelToView(startPoint),
                             view.ModelToView(mousePoint));
-                        if (view.Type != ViewArea.ViewAreaType.Screen)
+                        if (view.Type != ViewAreaType.Main)
                         {
                             view.PaintBackBuffer();
                         }

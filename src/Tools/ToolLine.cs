@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using DXFspec;
+using static DXFEditor.DXFspec;
 using DXFEditor.Entities;
 
 namespace DXFEditor.Tools
@@ -77,7 +77,7 @@ namespace DXFEditor.Tools
 				{
 					line.Draw(view);
 					// The main view is painted by OnMouseMove; other views are painted here.
-					if(view.Type != ViewArea.ViewType.Main){
+					if(view.Type != ViewAreaType.Main){
 						view.PaintBackBuffer();
 					}
 				}

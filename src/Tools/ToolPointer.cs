@@ -158,7 +158,7 @@ namespace DXFEditor.Tools
 								{
 									entity.Selected = true;
 									viewArea.DoPainting();
-									viewArea.DoSelectionChangeEvent(new SelectionChangeEventArgs(SelectionEvents.EntitiesSelected));
+									viewArea.DoSelectionChangeEvent(null);
 									return;
 								}
 							}
@@ -169,7 +169,7 @@ namespace DXFEditor.Tools
 
 								entity.Selected = true;
 								viewArea.DoPainting();
-								viewArea.DoSelectionChangeEvent(new SelectionChangeEventArgs(SelectionEvents.EntitiesSelected));
+								viewArea.DoSelectionChangeEvent(null);
 								return;
 							}
 						}

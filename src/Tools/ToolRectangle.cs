@@ -76,7 +76,7 @@ namespace DXFEditor.Tools
 
                     // Non-model views are painted here. The tool's own view is painted by
                     // OnMouseMove after Draw returns.
-                    if (view.Type != ViewType.Model)
+                    if (view.Type != ViewAreaType.Main)
                     {
                         view.PaintBackBuffer();
                     }

@@ -160,7 +160,7 @@ namespace DXFEditor.Tools
 				{	polyLine.Draw(view);
 					line.Draw(view);
 					text.Draw(view);
-					if( view.Type != ViewArea.ViewType.Main )
+					if( view.Type != ViewAreaType.Main )
 						view.PaintBackBuffer();
 				}
 			}

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DXFEditor.Entities;
 using DXFEditor.Forms;
-using DXFspec;
+using static DXFEditor.DXFspec;
 
 namespace DXFEditor.Tools
 {
@@ -175,7 +175,7 @@ namespace DXFEditor.Tools
           line.Draw(view);
           circle.Draw(view);
 
-          if (view.Type != ViewType.Normal)  // front and top views
+          if (view.Type != ViewAreaType.Main)  // front and top views
             view.PaintBackBuffer();
         }
       }
