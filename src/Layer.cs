@@ -529,6 +529,9 @@ namespace DXFEditor
 					case "EntityArc":
 						ent = new EntityArc();
 						break;
+					case "EntityEllipse":
+						ent = new EntityEllipse();
+						break;
 					case "EntityText":
 						ent = new EntityText();
 						break;
