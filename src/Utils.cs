@@ -109,6 +109,37 @@ namespace DXFEditor
             return (float)(Math.Sqrt((Math.Pow((p1.X - p2.X), 2) + Math.Pow((p1.Y - p2.Y), 2))));
         }
         /*****************************************************************************/
+        /// <summary>
+        /// Tells whether the filled path touches the rectangle. The test runs on a copy of the path
+        /// scaled to 1000 units across, as libgdiplus turns a region into a bitmap of limited size.
+        /// </summary>
+        public static bool RegionIsVisible(System.Drawing.Drawing2D.GraphicsPath path, RectangleF rect)
+        {
+            PointF[] corners = { rect.Location, new PointF(rect.Right, rect.Bottom) };
+            using (Region region = ScaledRegion(path, corners))
+                return region.IsVisible(RectangleF.FromLTRB(corners[0].X, corners[0].Y, corners[1].X, corners[1].Y));
+        }
+        /*****************************************************************************/
+        public static bool RegionIsVisible(System.Drawing.Drawing2D.GraphicsPath path, PointF point)
+        {
+            PointF[] points = { point };
+            using (Region region = ScaledRegion(path, points))
+                return region.IsVisible(points[0]);
+        }
+        /*****************************************************************************/
+        private static Region ScaledRegion(System.Drawing.Drawing2D.GraphicsPath path, PointF[] points)
+        {
+            RectangleF bounds = path.GetBounds();
+            float scale = 1000f / Math.Max(Math.Max(bounds.Width, bounds.Height), 0.001f);
+            System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix();
+            matrix.Scale(scale, scale);
+            matrix.Translate(-bounds.X, -bounds.Y);
+            matrix.TransformPoints(points);
+            System.Drawing.Drawing2D.GraphicsPath scaled = (System.Drawing.Drawing2D.GraphicsPath)path.Clone();
+            scaled.Transform(matrix);
+            return new Region(scaled);
+        }
+        /*****************************************************************************/
         public static PointF GetLineMidPoint(PointF p1, PointF p2)
         {
             return new PointF(p1.X + (p2.X - p1.X) / 2, p1.Y + (p2.Y - p1.Y) / 2);
@@ -179,7 +210,7 @@ namespace DXFEditor
         /*****************************************************************************/
         public static float ParseFloat(string input)
         {
-            return float.Parse(input.Replace(".", ","));
+            return float.Parse(input.Replace(",", "."), System.Globalization.CultureInfo.InvariantCulture);
         }
         /*****************************************************************************/
         //----------------------------------------------------------------------------

@@ -309,8 +309,7 @@ namespace DXFEditor.Entities
 		public virtual bool RegionContainsPoint(PointF point)
 		{
 			UpdateEntityPath();
-			Region region = new Region(entityPath);
-			return region.IsVisible(point);
+			return Utils.RegionIsVisible(entityPath, point);
 		}
 
 		public virtual RectangleF GetBoundingRectangle()

@@ -366,8 +366,7 @@ namespace DXFEditor.Entities
 
 			// A Region built from an open arc path closes it, so the whole segment between chord
 			// and arc counts as hit.
-			Region region = new Region(entityPath);
-			return (region.IsVisible(rectangle) || rectangle.Contains(point));
+			return (Utils.RegionIsVisible(entityPath, rectangle) || rectangle.Contains(point));
 			// check if part is within range or the center is within the rectangle
 		}
 

@@ -297,10 +297,9 @@ namespace DXFEditor.Entities
 			path1.AddEllipse(new RectangleF(new PointF((point.X - radius) * scale, (point.Y - radius) * scale),
 				new SizeF(2 * radius * scale, 2 * radius * scale)));
 			RectangleF rect2 = new RectangleF(rectangle.X * scale, rectangle.Y * scale, rectangle.Width * scale, rectangle.Height * scale);
-			Region rgn1 = new Region(path1);
 			// When contained is false, a rectangle touching the filled disc counts as
 			// intersecting, not only the outline.
-			return rgn1.IsVisible(rect2);
+			return Utils.RegionIsVisible(path1, rect2);
 		}
 		/// <summary>
 		/// Gets a snap point on the circle to another point.

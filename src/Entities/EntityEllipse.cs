@@ -305,8 +305,7 @@ namespace DXFEditor.Entities
 			path.Transform( matrix );
 			RectangleF r = new RectangleF( rectangle.X * 1000, rectangle.Y * 1000, rectangle.Width * 1000,
 				rectangle.Height * 1000 );
-			Region region = new Region( path );
-			return region.IsVisible( r );
+			return Utils.RegionIsVisible( path, r );
 		}
 
 		public override bool GetSnapPoint(PointF p, float maxDistance, out PointF snapPoint, out SnapPointType type)
