@@ -1668,6 +1668,8 @@ namespace DXFEditor.Controls
 
 		private void newToolStripMenuItem_Click(object sender, EventArgs e)
 		{
+			if (!SaveModified())
+				return;
 			CloseCurrentDrawing();
 			drawing = new Drawing();
 			this.Initialize(drawing);
@@ -2515,7 +2517,7 @@ namespace DXFEditor.Controls
 					draw = false;
 				}				
 			}
-			else if (colorIndex == DXFspec.COLOR_BYLAYER)
+			else if (colorIndex == DXFspec.COLOR_BYBLOCK)
 			{
 				cText = Settings.GetString("ByBlock");
 				color = DXFspec.CADcolor[DXFspec.COLOR_WHITE];
