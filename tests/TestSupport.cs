@@ -60,7 +60,8 @@ namespace DXFEditor.Tests
 		/// </summary>
 		public static void Mouse(ViewArea view, string handler, MouseButtons button, int x, int y, int delta = 0)
 		{
-			Call(view, handler, view, new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, delta));
+			MethodInfo method = typeof(ViewArea).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(object), typeof(MouseEventArgs) }, null);
+			method.Invoke(view, new object[] { view, new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, delta) });
 		}
 
 		/// <summary>
