@@ -42,9 +42,9 @@ namespace DXFEditor.Tools
       {        
         this.moveActive=true;
         
-        // Both points are in screen coordinates. For example, client origin (300,200) and click
+        // Both points are in screen coordinates. For example, window location (300,200) and click
         // (340,230) give an offset of (40,30).
-        Point current=this.magnifierForm.PointToScreen(new Point(0,0));
+        Point current=this.magnifierForm.Location;
         Point clicked=this.viewArea.PointToScreen(new Point(e.X,e.Y));
         this.clickOffset=new Size(clicked.X-current.X,clicked.Y-current.Y);        
       }
