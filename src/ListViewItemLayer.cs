@@ -29,8 +29,8 @@ namespace DXFEditor
             // The solid line type is looked up by the DashStyle name.
             lineType = drawing.LineTypes.GetLineTypeIndex(DashStyle.Solid.ToString());
             active = false;
-            // Five empty subitems, so the extra column indexes exist before values are written.
-            for (int i = 0; i < 5; i++)
+            // Six empty subitems, one for each column after the name.
+            for (int i = 0; i < 6; i++)
             {
                 SubItems.Add("");
             }
@@ -56,7 +56,7 @@ namespace DXFEditor
             // The flag is reset so the layer is kept unless DeleteLayer marks it again.
             layer.ShouldBeDeleted = false;
 
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 6; i++)
             {
                 SubItems.Add("");
             }
@@ -89,9 +89,9 @@ namespace DXFEditor
 
         public void DeleteLayer()
         {
-            // layer is null for a new row until UpdateLayer runs, so this must not be called
-            // before then.
-            layer.ShouldBeDeleted = true;
+            // layer is null for a new row until UpdateLayer runs; such a row has nothing to mark.
+            if (layer != null)
+                layer.ShouldBeDeleted = true;
         }
 
         #region Private members

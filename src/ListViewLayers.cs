@@ -325,8 +325,7 @@ namespace DXFEditor
 				FormTextInputDialog formTIDialog;
 				switch (subItemIndex)
 				{
-					// Double-click edits the name in column 0 and, under case 5, the comment;
-					// column 5 is drawn as the entity count.
+					// Double-click edits the name in column 0 and the comment in column 6.
 					case 0:	
 						// Name
 						formTIDialog = new FormTextInputDialog(Settings.GetString("InputLayerName"), lviLayer.Name);
@@ -337,7 +336,7 @@ namespace DXFEditor
 						}
 						break;
 						
-					case 5:	
+					case 6:	
 						// Comment					
 						formTIDialog = new FormTextInputDialog(Settings.GetString("InputLayerComment"), lviLayer.Comment);
 						if (formTIDialog.ShowDialog() == DialogResult.OK)

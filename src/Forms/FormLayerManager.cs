@@ -293,6 +293,8 @@ namespace DXFEditor.Forms
           item.Active = false;
 
         ((ListViewItemLayer)listViewLayers.SelectedItems[0]).Active = true;
+        // The selection is now the active layer, which cannot be removed.
+        buttonRemoveLayer.Enabled = false;
         listViewLayers.Refresh();
       }
     }
