@@ -514,10 +514,12 @@ namespace DXFEditor.Entities
 			{
 				// Handles 3 and 4 move only the offset of the dimension line. The coordinate along
 				// the measured axis is kept, so dragging them can never change the orientation.
+				// Handle 3 takes it from the second point, as the orientation picked while
+				// inserting may differ from the one the definition point was made for.
 				if( orientation == DimOrientation.Horizontal )
-					this.lineDefPoint = new PointF(this.lineDefPoint.X, point.Y);
+					this.lineDefPoint = new PointF(this.secondPoint.X, point.Y);
 				else
-					this.lineDefPoint = new PointF(point.X, this.lineDefPoint.Y);
+					this.lineDefPoint = new PointF(point.X, this.secondPoint.Y);
 			}
 			else if( handleNumber == 4 )
 			{

@@ -78,7 +78,7 @@ namespace DXFEditor.Tools
                 {
                     arc.FinishInserting(snapPointCaptured, lastSnapPoint);
                     AddNewEntity(arc);
-                    DoToolFinishedEvent(false);
+                    DoToolFinishedEvent(true);
                 }
             }
         }

@@ -74,7 +74,7 @@ namespace DXFEditor.Tools
             viewArea.BackBuffer.RestoreView();
             foreach (ViewArea view in viewArea.CurrentDrawing.GetAllViews())
             {
-                if (view.ShowInserting && view.ActiveTool != null)
+                if (view.ShowInserting && view.ActiveTool != null && circle != null)
                 {
                     circle.Draw(view);
 

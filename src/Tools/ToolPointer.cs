@@ -419,7 +419,7 @@ namespace DXFEditor.Tools
 			{
 				if (pointerMode == PointerMode.SelectWindow)
 				{
-					if (selectionMode == SelectionModeEnum.Window && Settings.selectWindowStyle == Settings.SelectWindowStyle.ClickAndDrag)
+					if (selectionMode == SelectionModeEnum.Window && Settings.selectWindowStyle == Settings.SelectWindowStyle.HoldAndDrag)
 					{
 						// An empty window counts as a click on empty space. With the Remove shift
 						// style such a click clears the selection.
@@ -434,6 +434,7 @@ namespace DXFEditor.Tools
 							{
 								viewArea.CurrentDrawing.UnSelectAll();
 								viewArea.DoPainting();
+								viewArea.DoSelectionChangeEvent(null);
 							}
 						}
 

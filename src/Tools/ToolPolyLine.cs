@@ -90,7 +90,7 @@ namespace DXFEditor.Tools
       // The polyline is drawn in every view that shows inserting and has an active tool.
       // MagnifyGlass views are drawn into but not painted here.
       foreach(ViewArea v in this.viewArea.CurrentDrawing.GetAllViews())
-        if(v.ShowInserting && v.ActiveTool!=null)
+        if(v.ShowInserting && v.ActiveTool!=null && this.polyLine!=null)
         {
           this.polyLine.Draw(v);
           if(v.Type!=ViewAreaType.MagnifyGlass)
@@ -101,10 +101,13 @@ namespace DXFEditor.Tools
     public override void Cancel()
     {
       // The polyline is finished before it is added, and the finished event is raised before the
-      // base cancel runs.
-      this.polyLine.FinishInserting(false,this.snapPointCaptured,this.lastSnapPoint);      
-      AddNewEntity(this.polyLine);      
-      DoToolFinishedEvent(true);      
+      // base cancel runs. Before the first vertex there is no polyline to finish.
+      if(this.polyLine!=null)
+      {
+        this.polyLine.FinishInserting(false,this.snapPointCaptured,this.lastSnapPoint);      
+        AddNewEntity(this.polyLine);      
+        DoToolFinishedEvent(true);      
+      }
       base.Cancel();
     }
     #endregion
