@@ -42,7 +42,7 @@ namespace DXFEditor
 			//
 			// FormMain
 			//
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			// No AutoScaleBaseSize: Mono scales by its own font after the toolbars are laid out.
 			this.ClientSize = new System.Drawing.Size(892, 573);
 			this.Controls.Add(this.editorControl);
 			this.Name = "FormMain";

@@ -1337,6 +1337,10 @@ namespace DXFEditor.Controls
 				updateRecentFiles();
 
 				toolStripButtonIndexLayer.Visible = Settings.showKitchenTools;
+				// Mono's tool strip panel loses a toolbar's move when it resizes that toolbar in the
+				// same layout, leaving it over its neighbour; sized here, they are only moved.
+				foreach (ToolStrip toolStrip in toolStripContainerMain.TopToolStripPanel.Controls)
+					toolStrip.Size = toolStrip.GetPreferredSize(Size.Empty);
 
 			} 
 			catch (Exception exc)
@@ -1420,6 +1424,11 @@ namespace DXFEditor.Controls
 		{
 			updateUndoButton();
 			updateRedoButton();
+			// A move, undo or redo changes the selected entities behind the grid; their tables are
+			// read again, or the next edit in the grid would write the old values back.
+			foreach (Entity ent in drawing.GetSelectedList())
+				ent.GetProperties(drawing.LineTypes, false);
+			propertyGrid.Refresh();
 			if (e.Repaint)
 			{
 				viewAreaMain.CurrentDrawing.RepaintAttachedViews();
@@ -1739,6 +1748,7 @@ namespace DXFEditor.Controls
 				magnifyWindowToolStripMenuItem.Checked = true;
 				// The magnify window starts at the main view's zoom.
 				viewAreaMagnifyWindow.Zoom = viewAreaMain.Zoom;
+				labelMagnifyWindowZoom.Text = "Zoom: " + viewAreaMagnifyWindow.Zoom.ToString("f3");
 				UpdateButtons();
 			}
 		}
@@ -2023,6 +2033,9 @@ namespace DXFEditor.Controls
 
 		private void recentFile_Click(object sender, EventArgs e)
 		{
+			// A Cancel in the save prompt aborts the open, as with Open.
+			if (!SaveModified())
+				return;
 			this.openFile(((ToolStripMenuItem) sender).ToolTipText);
 		}
 
@@ -2654,8 +2667,9 @@ namespace DXFEditor.Controls
 			birdViewToolStripMenuItem.Checked = true;
 			magnifyWindowToolStripMenuItem.Checked = false;
 
+			// Only the magnify pane is collapsed: Mono, unlike .NET, does not reopen the other
+			// panel, so a collapsed properties pane would stay hidden under the magnify window.
 			splitContainerRightBottom.Panel2Collapsed = true;
-			splitContainerRightBottom.Panel1Collapsed = true;
 			splitContainerRight.Panel1Collapsed = true;
 
 			// The command-line file is opened in Load rather than in the constructor. Opening
