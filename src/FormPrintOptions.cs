@@ -643,6 +643,12 @@ namespace DXFEditor
 			{
 				printableArea = printDocument.DefaultPageSettings.PrintableArea;
 			}
+			if( printableArea.IsEmpty )
+			{
+				// Mono leaves PrintableArea empty; its Bounds is the page inside the margins,
+				// already turned for landscape.
+				printableArea = printDocument.DefaultPageSettings.Bounds;
+			}
 			if( checkBoxFit.Checked )
 			{
 				fitOnPage();
@@ -701,7 +707,11 @@ namespace DXFEditor
 			// Pushes the current settings into printArea, because preview renders from it.
 			updatePrintArea();
 			printPreviewDialog.Document = printDocument;
+			// Mono's preview leaves its own controller on the document, and Print would then
+			// print into the preview; the controller is put back.
+			PrintController printController = printDocument.PrintController;
 			printPreviewDialog.ShowDialog();
+			printDocument.PrintController = printController;
 		}
 
 		private void comboBoxScale_SelectedIndexChanged( object sender, EventArgs e )
