@@ -102,11 +102,14 @@ namespace Flobbster.Windows.Forms
 		#region Methods
 		/// <summary>
 		/// Writes the table's values into its entity and reads them back, so rows computed by the
-		/// entity show its new state.
+		/// entity show its new state. The entity's path and sectors follow, as after an undo, so
+		/// it is hit and drawn where it now is.
 		/// </summary>
 		public void UpdateEntity(LineTypeList lineTypes)
 		{
 			owner.SetProperties(false);
+			owner.UpdateEntityPath();
+			owner.Layer.Relocate(owner);
 			owner.GetProperties(lineTypes, false);
 		}
 
