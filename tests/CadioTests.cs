@@ -4,7 +4,6 @@ using System.IO;
 using System.Xml;
 using DXFEditor.Controls;
 using DXFEditor.Entities;
-using Framework.Controls;
 using Xunit;
 
 namespace DXFEditor.Tests
@@ -38,13 +37,6 @@ namespace DXFEditor.Tests
 			return groups == "" ? "" : "0\nSECTION\n2\n" + name + "\n" + groups.Replace('|', '\n') + "\n0\nENDSEC\n";
 		}
 
-		private static XpProgressBar ProgressBar()
-		{
-			XpProgressBar bar = new XpProgressBar();
-			bar.Tag = EditorControl.ProgressBarUsage.DXF;
-			return bar;
-		}
-
 		private static string ToXml(string dxf, string xml = null)
 		{
 			xml = xml ?? TestSupport.TempFile(".xml");
@@ -64,14 +56,7 @@ namespace DXFEditor.Tests
 		/// </summary>
 		private static string Save(Drawing drawing)
 		{
-			string file = TestSupport.TempFile(".xml");
-			XmlTextWriter writer = new XmlTextWriter(file, null);
-			writer.Formatting = Formatting.Indented;
-			writer.WriteStartDocument();
-			drawing.SaveToStream(writer, ProgressBar());
-			writer.WriteEndDocument();
-			writer.Close();
-			return file;
+			return TestSupport.Save(drawing, EditorControl.ProgressBarUsage.DXF);
 		}
 
 		private static XmlDocument Read(string xml)
@@ -90,7 +75,7 @@ namespace DXFEditor.Tests
 			// openDXF converts into in.xml beside the program, with a backslash before the name.
 			string xml = ToXml(dxf, Settings.applicationDirectory + @"\in.xml");
 
-			Drawing drawing = new Drawing(xml, dxf, ProgressBar());
+			Drawing drawing = new Drawing(xml, dxf, TestSupport.ProgressBar(EditorControl.ProgressBarUsage.DXF));
 
 			Assert.True(drawing.IsDXFSource);
 			Assert.Equal(2, drawing.Layers.Count);
@@ -126,7 +111,7 @@ namespace DXFEditor.Tests
 			walls.AddEntity(new EntityDimension(new PointF(0, 0), new PointF(8, 0), new PointF(8, 3)));
 			string saved = Save(drawing);
 
-			Drawing opened = new Drawing(ToXml(ToDxf(saved)), "drawing.dxf", ProgressBar());
+			Drawing opened = new Drawing(ToXml(ToDxf(saved)), "drawing.dxf", TestSupport.ProgressBar(EditorControl.ProgressBarUsage.DXF));
 
 			// DXF needs a positive text width factor; a new text has 0, which nothing reads.
 			XmlDocument before = Read(saved), after = Read(Save(opened));

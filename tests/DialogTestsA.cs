@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -8,7 +7,6 @@ using DXFEditor.Controls;
 using DXFEditor.Entities;
 using DXFEditor.Forms;
 using DXFEditor.Tools;
-using Framework.Controls;
 using Xunit;
 
 namespace DXFEditor.Tests
@@ -19,14 +17,9 @@ namespace DXFEditor.Tests
 	/// </summary>
 	public class DialogTestsA
 	{
-		private static T Find<T>(Control parent, string name) where T : Control
-		{
-			return (T)parent.Controls.Find(name, true)[0];
-		}
-
 		private static void Press(Control parent, string button)
 		{
-			Find<Button>(parent, button).PerformClick();
+			TestSupport.Find<Button>(parent, button).PerformClick();
 		}
 
 		/// <summary>
@@ -34,8 +27,7 @@ namespace DXFEditor.Tests
 		/// </summary>
 		private static void Click(Control control, int x, int y)
 		{
-			typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-				.Invoke(control, new object[] { Left(x, y) });
+			TestSupport.Call(control, "OnMouseClick", Left(x, y));
 		}
 
 		private static MouseEventArgs Left(int x, int y)
@@ -61,34 +53,12 @@ namespace DXFEditor.Tests
 		}
 
 		/// <summary>
-		/// The main window with the file opened, as File > Open leaves it, or with a new drawing,
-		/// as File > New leaves it, when file is null.
-		/// </summary>
-		private static EditorControl Editor(string file, out FormMain form, out Drawing drawing)
-		{
-			EditorControl editor;
-			form = TestSupport.OpenMainWindow(out editor);
-			if (file == null)
-				TestSupport.Field<ToolStripMenuItem>(editor, "newToolStripMenuItem").PerformClick();
-			else
-				TestSupport.Call(editor, "openFile", file);
-			drawing = TestSupport.Field<Drawing>(editor, "drawing");
-			return editor;
-		}
-
-		/// <summary>
 		/// The drawing as the program saves it.
 		/// </summary>
 		private static XmlDocument Saved(Drawing drawing)
 		{
-			string file = TestSupport.TempFile(".xml");
-			XpProgressBar bar = new XpProgressBar();
-			bar.Tag = EditorControl.ProgressBarUsage.XML;
-			XmlTextWriter writer = new XmlTextWriter(file, null);
-			drawing.SaveToStream(writer, bar);
-			writer.Close();
 			XmlDocument doc = new XmlDocument();
-			doc.Load(file);
+			doc.Load(TestSupport.Save(drawing));
 			return doc;
 		}
 
@@ -109,9 +79,9 @@ namespace DXFEditor.Tests
 		/// </summary>
 		private static void AnswerTextRef(Form form, string tag, string text)
 		{
-			Find<CheckBox>(form, "checkBoxUseTag").Checked = tag != null;
-			Find<TextBox>(form, "textBoxTagValue").Text = tag;
-			Find<ComboBox>(form, "comboBoxTextValue").Text = text;
+			TestSupport.Find<CheckBox>(form, "checkBoxUseTag").Checked = tag != null;
+			TestSupport.Find<TextBox>(form, "textBoxTagValue").Text = tag;
+			TestSupport.Find<ComboBox>(form, "comboBoxTextValue").Text = text;
 			Press(form, "buttonOK");
 		}
 
@@ -126,9 +96,9 @@ namespace DXFEditor.Tests
 
 			TestSupport.WhileModal(() => tool.OnMouseDown(Left(50, 250)), form =>
 			{
-				Find<TextBox>(form, "textBoxTextValue").Text = "Hello";
-				Find<NumericUpDown>(form, "numericUpDownHeight").Value = 1.5m;
-				Find<NumericUpDown>(form, "numericUpDownRotation").Value = 30;
+				TestSupport.Find<TextBox>(form, "textBoxTextValue").Text = "Hello";
+				TestSupport.Find<NumericUpDown>(form, "numericUpDownHeight").Value = 1.5m;
+				TestSupport.Find<NumericUpDown>(form, "numericUpDownRotation").Value = 30;
 				Press(form, "buttonOK");
 			});
 
@@ -186,9 +156,7 @@ namespace DXFEditor.Tests
 			doc.SelectSingleNode("//dbSerial").InnerText = "7";
 			string file = TestSupport.TempFile(".xml");
 			doc.Save(file);
-			XpProgressBar bar = new XpProgressBar();
-			bar.Tag = EditorControl.ProgressBarUsage.XML;
-			drawing = new Drawing(file, file, bar);
+			drawing = new Drawing(file, file, TestSupport.ProgressBar());
 			Form host;
 			ViewArea view = MainView(drawing, out host);
 			ToolTextRefCircle tool = new ToolTextRefCircle(view);
@@ -196,7 +164,7 @@ namespace DXFEditor.Tests
 
 			TestSupport.WhileModal(() => tool.OnMouseDown(Left(100, 200)), form =>
 			{
-				offered = Find<ComboBox>(form, "comboBoxTextValue").Text;
+				offered = TestSupport.Find<ComboBox>(form, "comboBoxTextValue").Text;
 				AnswerTextRef(form, null, offered);
 			});
 			tool.OnMouseDown(Left(300, 100));
@@ -249,8 +217,8 @@ namespace DXFEditor.Tests
 		{
 			TestSupport.Init();
 			FormMain host;
-			Drawing drawing;
-			EditorControl editor = Editor(null, out host, out drawing);
+			EditorControl editor;
+			Drawing drawing = TestSupport.NewDrawing(out host, out editor);
 			EntityLine line = new EntityLine(new PointF(0, 0), new PointF(10, 10));
 			drawing.ActiveLayer.AddEntity(line);
 			line.Selected = true;
@@ -258,7 +226,7 @@ namespace DXFEditor.Tests
 			TestSupport.WhileModal(() => TestSupport.Field<ToolStripButton>(editor, "toolStripButtonColor").PerformClick(), form =>
 			{
 				// Column 8, row 2 of the main table.
-				Click(Find<ColorTableControl>(form, "colorTableControl"), 5 + 8 * 13 + 6, 5 + 2 * 12 + 5);
+				Click(TestSupport.Find<ColorTableControl>(form, "colorTableControl"), 5 + 8 * 13 + 6, 5 + 2 * 12 + 5);
 				Press(form, "buttonOK");
 			});
 
@@ -301,12 +269,12 @@ namespace DXFEditor.Tests
 			Press(dialog, "buttonByLayer");
 
 			Assert.Equal(DXFspec.COLOR_BYLAYER, dialog.ColorIndex);
-			Assert.Equal(-1, Find<ColorTableControl>(dialog, "colorTableControl").SelectedIndex);
-			Assert.True(Find<Button>(dialog, "buttonByBlock").Enabled);
+			Assert.Equal(-1, TestSupport.Find<ColorTableControl>(dialog, "colorTableControl").SelectedIndex);
+			Assert.True(TestSupport.Find<Button>(dialog, "buttonByBlock").Enabled);
 			dialog.Close();
 			dialog = new FormDialogColor(94);
-			Assert.False(Find<Button>(dialog, "buttonByLayer").Enabled);
-			Assert.False(Find<Button>(dialog, "buttonByBlock").Enabled);
+			Assert.False(TestSupport.Find<Button>(dialog, "buttonByLayer").Enabled);
+			Assert.False(TestSupport.Find<Button>(dialog, "buttonByBlock").Enabled);
 			dialog.Dispose();
 		}
 
@@ -317,11 +285,11 @@ namespace DXFEditor.Tests
 			FormTextInputDialog dialog = new FormTextInputDialog("Name", "Layer1");
 			dialog.Show();
 
-			Find<TextBox>(dialog, "textBoxInput").Text = "";
+			TestSupport.Find<TextBox>(dialog, "textBoxInput").Text = "";
 			Press(dialog, "buttonOK");
 
 			Assert.Equal(DialogResult.None, dialog.DialogResult);
-			Assert.Equal("Layer1", Find<TextBox>(dialog, "textBoxInput").Text);
+			Assert.Equal("Layer1", TestSupport.Find<TextBox>(dialog, "textBoxInput").Text);
 			dialog.Close();
 		}
 
@@ -339,15 +307,17 @@ namespace DXFEditor.Tests
 			doc.SelectSingleNode("//layer[name='hs']//parentCaption").InnerText = "Hall";
 			string file = TestSupport.TempFile(".xml");
 			doc.Save(file);
-			FormMain host;
-			EditorControl editor = Editor(file, out host, out drawing);
+			EditorControl editor;
+			FormMain host = TestSupport.OpenMainWindow(out editor);
+			TestSupport.Call(editor, "openFile", file);
+			drawing = TestSupport.Field<Drawing>(editor, "drawing");
 			ToolStripButton button = TestSupport.Field<ToolStripButton>(editor, "toolStripButtonIndexLayer");
 			// Shown as the editor shows it when Settings.xml has ShowKitchenTools true.
 			button.Visible = true;
 
 			TestSupport.WhileModal(() => button.PerformClick(), form =>
 			{
-				Find<TextBox>(form, "textBoxTextValue").Text = "%" + Settings.GetString("Caption") + "% room";
+				TestSupport.Find<TextBox>(form, "textBoxTextValue").Text = "%" + Settings.GetString("Caption") + "% room";
 				Press(form, "buttonOK");
 			});
 
@@ -365,7 +335,7 @@ namespace DXFEditor.Tests
 			ViewArea source = MainView(drawing, out host);
 			FormMagnifier magnifier = new FormMagnifier(source, drawing);
 			magnifier.Show();
-			ViewArea glass = Find<ViewArea>(magnifier, "viewArea");
+			ViewArea glass = TestSupport.Find<ViewArea>(magnifier, "viewArea");
 			Point location = magnifier.Location;
 			PointF origin = glass.Origin;
 
@@ -386,13 +356,13 @@ namespace DXFEditor.Tests
 		{
 			TestSupport.Init();
 			FormMain host;
-			Drawing drawing;
-			EditorControl editor = Editor(null, out host, out drawing);
+			EditorControl editor;
+			Drawing drawing = TestSupport.NewDrawing(out host, out editor);
 			string shown = null;
 
 			TestSupport.WhileModal(() => TestSupport.Field<ToolStripMenuItem>(editor, "aboutToolStripMenuItem").PerformClick(), form =>
 			{
-				shown = Find<Label>(form, "label1").Text + ", " + Find<Label>(form, "labelCulture").Text;
+				shown = TestSupport.Find<Label>(form, "label1").Text + ", " + TestSupport.Find<Label>(form, "labelCulture").Text;
 				Press(form, "buttonOk");
 			});
 

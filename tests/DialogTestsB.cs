@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using DXFEditor.Controls;
 using DXFEditor.Entities;
@@ -15,28 +14,6 @@ namespace DXFEditor.Tests
 	/// </summary>
 	public class DialogTestsB
 	{
-		private static T Find<T>(Control parent, string name) where T : Control
-		{
-			return (T)parent.Controls.Find(name, true)[0];
-		}
-
-		private static void Raise(Control control, string method, EventArgs e)
-		{
-			typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { e });
-		}
-
-		/// <summary>
-		/// The main window with a new drawing, as File > New leaves it.
-		/// </summary>
-		private static EditorControl NewEditor(out FormMain form, out Drawing drawing)
-		{
-			EditorControl editor;
-			form = TestSupport.OpenMainWindow(out editor);
-			TestSupport.Field<ToolStripMenuItem>(editor, "newToolStripMenuItem").PerformClick();
-			drawing = TestSupport.Field<Drawing>(editor, "drawing");
-			return editor;
-		}
-
 		/// <summary>
 		/// Answers FormTextInputDialog with text.
 		/// </summary>
@@ -44,8 +21,8 @@ namespace DXFEditor.Tests
 		{
 			if (!(form is FormTextInputDialog))
 				return false;
-			Find<TextBox>(form, "textBoxInput").Text = text;
-			Find<Button>(form, "buttonOK").PerformClick();
+			TestSupport.Find<TextBox>(form, "textBoxInput").Text = text;
+			TestSupport.Find<Button>(form, "buttonOK").PerformClick();
 			return true;
 		}
 
@@ -62,16 +39,16 @@ namespace DXFEditor.Tests
 		{
 			TestSupport.Init();
 			FormMain host;
-			Drawing drawing;
-			EditorControl editor = NewEditor(out host, out drawing);
+			EditorControl editor;
+			Drawing drawing = TestSupport.NewDrawing(out host, out editor);
 			EntityLine line = new EntityLine(new PointF(0, 0), new PointF(10, 10));
 			drawing.ActiveLayer.AddEntity(line);
 			line.Selected = true;
 
 			TestSupport.WhileModal(() => TestSupport.Field<ToolStripButton>(editor, "toolStripButtonLineType").PerformClick(), form =>
 			{
-				Item(Find<ListView>(form, "listViewLineTypes"), "Dash").Selected = true;
-				Find<Button>(form, "buttonOK").PerformClick();
+				Item(TestSupport.Find<ListView>(form, "listViewLineTypes"), "Dash").Selected = true;
+				TestSupport.Find<Button>(form, "buttonOK").PerformClick();
 			});
 
 			int dash = drawing.LineTypes.GetLineTypeIndex("Dash");
@@ -92,8 +69,8 @@ namespace DXFEditor.Tests
 			FormLineTypeDialog dialog = new FormLineTypeDialog(drawing.LineTypes, 99, null);
 			dialog.Show();
 
-			Assert.Empty(Find<ListView>(dialog, "listViewLineTypes").SelectedItems);
-			Find<Button>(dialog, "buttonOK").PerformClick();
+			Assert.Empty(TestSupport.Find<ListView>(dialog, "listViewLineTypes").SelectedItems);
+			TestSupport.Find<Button>(dialog, "buttonOK").PerformClick();
 
 			Assert.True(dialog.Visible);
 			Assert.Equal(99, dialog.LineTypeIndex);
@@ -105,8 +82,8 @@ namespace DXFEditor.Tests
 		{
 			TestSupport.Init();
 			FormMain host;
-			Drawing drawing;
-			EditorControl editor = NewEditor(out host, out drawing);
+			EditorControl editor;
+			Drawing drawing = TestSupport.NewDrawing(out host, out editor);
 			bool done = false;
 			bool removeEnabled = true;
 
@@ -117,11 +94,11 @@ namespace DXFEditor.Tests
 				done = true;
 				form.BeginInvoke((MethodInvoker)delegate
 				{
-					Find<Button>(form, "buttonNewLayer").PerformClick();
-					Item(Find<ListView>(form, "listViewLayers"), "Walls").Selected = true;
-					Find<Button>(form, "buttonActivateLayer").PerformClick();
-					removeEnabled = Find<Button>(form, "buttonRemoveLayer").Enabled;
-					Find<Button>(form, "buttonOK").PerformClick();
+					TestSupport.Find<Button>(form, "buttonNewLayer").PerformClick();
+					Item(TestSupport.Find<ListView>(form, "listViewLayers"), "Walls").Selected = true;
+					TestSupport.Find<Button>(form, "buttonActivateLayer").PerformClick();
+					removeEnabled = TestSupport.Find<Button>(form, "buttonRemoveLayer").Enabled;
+					TestSupport.Find<Button>(form, "buttonOK").PerformClick();
 				});
 			});
 
@@ -144,15 +121,15 @@ namespace DXFEditor.Tests
 			drawing.Layers.Add(new Layer("Old", drawing));
 			FormLayerManager manager = new FormLayerManager(drawing);
 			manager.Show();
-			ListView list = Find<ListView>(manager, "listViewLayers");
+			ListView list = TestSupport.Find<ListView>(manager, "listViewLayers");
 
-			TestSupport.WhileModal(() => Find<Button>(manager, "buttonNewLayer").PerformClick(), form => AnswerText(form, "Temp"));
+			TestSupport.WhileModal(() => TestSupport.Find<Button>(manager, "buttonNewLayer").PerformClick(), form => AnswerText(form, "Temp"));
 			foreach (string name in new string[] { "Temp", "Old" })
 			{
 				Item(list, name).Selected = true;
-				Find<Button>(manager, "buttonRemoveLayer").PerformClick();
+				TestSupport.Find<Button>(manager, "buttonRemoveLayer").PerformClick();
 			}
-			Find<Button>(manager, "buttonOK").PerformClick();
+			TestSupport.Find<Button>(manager, "buttonOK").PerformClick();
 
 			Assert.Equal(DialogResult.Retry, manager.DialogResult);
 			Assert.Equal(1, drawing.Layers.Count);
@@ -172,17 +149,17 @@ namespace DXFEditor.Tests
 			drawing.Layers.Add(other);
 			FormLayerManager manager = new FormLayerManager(drawing);
 			manager.Show();
-			ListView list = Find<ListView>(manager, "listViewLayers");
+			ListView list = TestSupport.Find<ListView>(manager, "listViewLayers");
 			Func<string, int, MouseEventArgs> at = (name, column) =>
 			{
 				Rectangle cell = Item(list, name).SubItems[column].Bounds;
 				return new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
 			};
 
-			Raise(list, "OnMouseClick", at("Default", 1));
-			Raise(list, "OnMouseClick", at("Other", 1));
-			TestSupport.WhileModal(() => Raise(list, "OnMouseDoubleClick", at("Other", 6)), form => AnswerText(form, "outer walls"));
-			Find<Button>(manager, "buttonOK").PerformClick();
+			TestSupport.Call(list, "OnMouseClick", at("Default", 1));
+			TestSupport.Call(list, "OnMouseClick", at("Other", 1));
+			TestSupport.WhileModal(() => TestSupport.Call(list, "OnMouseDoubleClick", at("Other", 6)), form => AnswerText(form, "outer walls"));
+			TestSupport.Find<Button>(manager, "buttonOK").PerformClick();
 
 			Assert.True(drawing.GetLayerByName("Default").Visible);
 			Assert.False(other.Visible);
@@ -199,22 +176,22 @@ namespace DXFEditor.Tests
 
 			TestSupport.WhileModal(() => dialog.ShowDialog(), form =>
 			{
-				Find<CheckBox>(form, "checkBoxSnapEndpoint").Checked = false;
-				Find<CheckBox>(form, "checkBoxSnapIntersection").Checked = true;
-				Find<CheckBox>(form, "checkBoxShiftToAdd").Checked = true;
-				Find<ComboBox>(form, "comboBoxUnits").SelectedIndex = 2;
-				Find<NumericUpDown>(form, "numericUpDownDecimals").Value = 2;
-				Find<NumericUpDown>(form, "numericUpDownTextHeight").Value = 0.25m;
-				TextBox left = Find<TextBox>(form, "textBoxScaleLeft");
+				TestSupport.Find<CheckBox>(form, "checkBoxSnapEndpoint").Checked = false;
+				TestSupport.Find<CheckBox>(form, "checkBoxSnapIntersection").Checked = true;
+				TestSupport.Find<CheckBox>(form, "checkBoxShiftToAdd").Checked = true;
+				TestSupport.Find<ComboBox>(form, "comboBoxUnits").SelectedIndex = 2;
+				TestSupport.Find<NumericUpDown>(form, "numericUpDownDecimals").Value = 2;
+				TestSupport.Find<NumericUpDown>(form, "numericUpDownTextHeight").Value = 0.25m;
+				TextBox left = TestSupport.Find<TextBox>(form, "textBoxScaleLeft");
 				left.Text = "2";
-				Raise(left, "OnKeyUp", new KeyEventArgs(Keys.D2));
-				TextBox right = Find<TextBox>(form, "textBoxScaleRight");
+				TestSupport.Call(left, "OnKeyUp", new KeyEventArgs(Keys.D2));
+				TextBox right = TestSupport.Find<TextBox>(form, "textBoxScaleRight");
 				right.Text = "100";
-				Raise(right, "OnKeyUp", new KeyEventArgs(Keys.D0));
+				TestSupport.Call(right, "OnKeyUp", new KeyEventArgs(Keys.D0));
 				right.Text = "x";
-				Raise(right, "OnKeyUp", new KeyEventArgs(Keys.X));
+				TestSupport.Call(right, "OnKeyUp", new KeyEventArgs(Keys.X));
 				rejected = right.Text;
-				Find<Button>(form, "buttonOK").PerformClick();
+				TestSupport.Find<Button>(form, "buttonOK").PerformClick();
 			});
 			Settings.Save();
 			Settings.Initialize(TestSupport.Init(), file);

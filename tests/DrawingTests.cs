@@ -1,10 +1,7 @@
 using System.Drawing;
 using System.IO;
-using System.Xml;
-using DXFEditor.Controls;
 using DXFEditor.Entities;
 using Flobbster.Windows.Forms;
-using Framework.Controls;
 using Xunit;
 
 namespace DXFEditor.Tests
@@ -14,25 +11,6 @@ namespace DXFEditor.Tests
 	/// </summary>
 	public class DrawingTests
 	{
-		private static XpProgressBar NewProgressBar()
-		{
-			XpProgressBar bar = new XpProgressBar();
-			bar.Tag = EditorControl.ProgressBarUsage.XML;
-			return bar;
-		}
-
-		private static string Save(Drawing drawing)
-		{
-			string file = TestSupport.TempFile(".xml");
-			XmlTextWriter writer = new XmlTextWriter(file, null);
-			writer.Formatting = Formatting.Indented;
-			writer.WriteStartDocument();
-			drawing.SaveToStream(writer, NewProgressBar());
-			writer.WriteEndDocument();
-			writer.Close();
-			return file;
-		}
-
 		[Fact]
 		public void SavedDrawingLoadsBackWithTheSameEntities()
 		{
@@ -42,14 +20,14 @@ namespace DXFEditor.Tests
 			drawing.ActiveLayer.AddEntity(new EntityCircle(new PointF(10, 10), 3));
 			drawing.ActiveLayer.AddEntity(new EntityText(new PointF(5, 5), new PointF(5, 5), "Hello", DXFspec.Justification.Left, 0.5f, 0));
 			drawing.ActiveLayer.AddEntity(new EntityEllipse(new PointF(20, 20), new PointF(24, 20), 2));
-			string file = Save(drawing);
+			string file = TestSupport.Save(drawing);
 
-			Drawing loaded = new Drawing(file, file, NewProgressBar());
+			Drawing loaded = new Drawing(file, file, TestSupport.ProgressBar());
 
 			Assert.Equal(4, loaded.Layers.EntityCount);
 			Assert.Equal("Default", loaded.ActiveLayer.Name);
 			Assert.False(loaded.IsDXFSource);
-			Assert.Equal(File.ReadAllText(file), File.ReadAllText(Save(loaded)));
+			Assert.Equal(File.ReadAllText(file), File.ReadAllText(TestSupport.Save(loaded)));
 		}
 
 		[Fact]

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using DXFEditor.Controls;
 using DXFEditor.Entities;
@@ -64,33 +63,15 @@ namespace DXFEditor.Tests
 		}
 
 		/// <summary>
-		/// Calls the view's own mouse handler (by its full signature: the name alone is ambiguous).
-		/// </summary>
-		private void Mouse(string handler, MouseButtons button, int x, int y)
-		{
-			typeof(ViewArea).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic, null,
-				new[] { typeof(object), typeof(MouseEventArgs) }, null)
-				.Invoke(view, new object[] { view, new MouseEventArgs(button, 1, x, y, 0) });
-		}
-
-		private void Click(int x, int y)
-		{
-			Mouse("OnMouseMove", MouseButtons.None, x, y);
-			Mouse("OnMouseDown", MouseButtons.Left, x, y);
-			Mouse("OnMouseUp", MouseButtons.Left, x, y);
-		}
-
-		/// <summary>
 		/// Places a line with the toolbar's line tool, then takes the pointer again.
 		/// </summary>
 		private EntityLine InsertLine(int x1, int y1, int x2, int y2)
 		{
 			Button("toolStripButtonInsertLine").PerformClick();
-			Click(x1, y1);
-			Click(x2, y2);
+			TestSupport.Click(view, x1, y1);
+			TestSupport.Click(view, x2, y2);
 			Button("toolStripButtonPointer").PerformClick();
-			EntityList list = TestSupport.Field<EntityList>(Drawing.ActiveLayer, "entityList");
-			return (EntityLine)list[list.Count - 1];
+			return (EntityLine)TestSupport.Last(Drawing.ActiveLayer);
 		}
 
 		private void Select(params Entity[] entities)
@@ -279,11 +260,8 @@ namespace DXFEditor.Tests
 		{
 			EntityLine line = InsertLine(40, 40, 140, 40);
 			view.DoPainting();
-			Click(70, 40);
-			Mouse("OnMouseDown", MouseButtons.Left, 70, 40);
-			Mouse("OnMouseMove", MouseButtons.Left, 70, 55);
-			Mouse("OnMouseMove", MouseButtons.Left, 70, 70);
-			Mouse("OnMouseUp", MouseButtons.Left, 70, 70);
+			TestSupport.Click(view, 70, 40);
+			TestSupport.Drag(view, 70, 40, 70, 70);
 			PointF moved = line.StartPoint;
 
 			EditInGrid(Settings.GetString("Color"), 3);

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Drawing.Printing;
-using System.Reflection;
 using System.Windows.Forms;
 using DXFEditor.Controls;
 using DXFEditor.Entities;
@@ -30,21 +29,6 @@ namespace DXFEditor.Tests
 			}
 		}
 
-		private static object Call(object target, string method, params object[] args)
-		{
-			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
-		}
-
-		private static T Field<T>(object target, string field)
-		{
-			return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		private static T Find<T>(Form form, string name) where T : Control
-		{
-			return (T)form.Controls.Find(name, true)[0];
-		}
-
 		/// <summary>
 		/// Counts the dark pixels of the bitmap inside the rectangle.
 		/// </summary>
@@ -69,6 +53,18 @@ namespace DXFEditor.Tests
 		}
 
 		/// <summary>
+		/// The editor of a main window, not shown, after File > New, with LineDrawing's line.
+		/// </summary>
+		private static EditorControl LineEditor(out FormMain main)
+		{
+			main = new FormMain();
+			EditorControl editor = (EditorControl)main.Controls[0];
+			TestSupport.Call(editor, "newToolStripMenuItem_Click", null, null);
+			TestSupport.Field<Drawing>(editor, "drawing").ActiveLayer.AddEntity(new EntityLine(new PointF(0, 0), new PointF(100, 50)));
+			return editor;
+		}
+
+		/// <summary>
 		/// Opens the options dialog on the drawing, lets set change its controls, and presses Print.
 		/// </summary>
 		private static PrintArea Layout(Drawing drawing, PrintDocument document, System.Action<FormPrintOptions> set)
@@ -80,7 +76,7 @@ namespace DXFEditor.Tests
 			TestSupport.WhileModal(() => result = form.ShowDialog(), f =>
 			{
 				set(form);
-				Find<Button>(f, "buttonPrint").PerformClick();
+				TestSupport.Find<Button>(f, "buttonPrint").PerformClick();
 			});
 			Assert.Equal(DialogResult.OK, result);
 			return area;
@@ -90,20 +86,18 @@ namespace DXFEditor.Tests
 		public void PrintFromTheMenuPrintsTheDrawingOnThePage()
 		{
 			TestSupport.Init();
-			FormMain main = new FormMain();
-			EditorControl editor = (EditorControl)main.Controls[0];
-			Call(editor, "newToolStripMenuItem_Click", null, null);
-			Field<Drawing>(editor, "drawing").ActiveLayer.AddEntity(new EntityLine(new PointF(0, 0), new PointF(100, 50)));
-			PrintDocument document = Field<PrintDocument>(editor, "printDocument");
+			FormMain main;
+			EditorControl editor = LineEditor(out main);
+			PrintDocument document = TestSupport.Field<PrintDocument>(editor, "printDocument");
 			BitmapPrintController printer = new BitmapPrintController();
 			document.PrintController = printer;
 
-			TestSupport.WhileModal(() => Call(editor, "printToolStripMenuItem_Click", null, null),
-				f => Find<Button>(f, "buttonPrint").PerformClick());
+			TestSupport.WhileModal(() => TestSupport.Call(editor, "printToolStripMenuItem_Click", null, null),
+				f => TestSupport.Find<Button>(f, "buttonPrint").PerformClick());
 
 			// Fitted to the page, the line, twice as wide as it is high, fills the width of the
 			// printable area from its lower left corner.
-			RectangleF page = Field<PrintArea>(editor, "printArea").PrintableArea;
+			RectangleF page = TestSupport.Field<PrintArea>(editor, "printArea").PrintableArea;
 			Rectangle lowerLeft = new Rectangle((int)page.Left, (int)page.Bottom - 15, 15, 15);
 			Rectangle upperRight = new Rectangle((int)page.Right - 15, (int)(page.Bottom - page.Width / 2), 15, 15);
 			Assert.True(DarkPixels(printer.Page, lowerLeft) > 5);
@@ -116,7 +110,7 @@ namespace DXFEditor.Tests
 		{
 			TestSupport.Init();
 			PrintArea area = Layout(LineDrawing(), new PrintDocument(),
-				form => Find<CheckBox>(form, "checkBoxCenterDrawing").Checked = true);
+				form => TestSupport.Find<CheckBox>(form, "checkBoxCenterDrawing").Checked = true);
 
 			RectangleF onPage = area.ModelToView(area.PrintBounds);
 			RectangleF page = area.PrintableArea;
@@ -131,8 +125,8 @@ namespace DXFEditor.Tests
 			TestSupport.Init();
 			PrintArea area = Layout(LineDrawing(), new PrintDocument(), form =>
 			{
-				Find<CheckBox>(form, "checkBoxFit").Checked = false;
-				ComboBox scale = Find<ComboBox>(form, "comboBoxScale");
+				TestSupport.Find<CheckBox>(form, "checkBoxFit").Checked = false;
+				ComboBox scale = TestSupport.Find<ComboBox>(form, "comboBoxScale");
 				scale.SelectedIndex = scale.FindStringExact("1:100");
 			});
 
@@ -146,13 +140,11 @@ namespace DXFEditor.Tests
 		public void PrintedPageHasTheHeaderAboveTheDrawing()
 		{
 			TestSupport.Init();
-			FormMain main = new FormMain();
-			EditorControl editor = (EditorControl)main.Controls[0];
-			Call(editor, "newToolStripMenuItem_Click", null, null);
-			Field<Drawing>(editor, "drawing").ActiveLayer.AddEntity(new EntityLine(new PointF(0, 0), new PointF(100, 50)));
+			FormMain main;
+			EditorControl editor = LineEditor(out main);
 			// The print area as FormPrintOptions leaves it: 1 unit is 4 pixels, 100 pixels from
 			// the left and bottom of an 800 x 1000 page, under a header 30 pixels high.
-			PrintArea area = Field<PrintArea>(editor, "printArea");
+			PrintArea area = TestSupport.Field<PrintArea>(editor, "printArea");
 			area.PrintableArea = new RectangleF(0, 0, 800, 1000);
 			area.PrintBounds = new RectangleF(0, 0, 100, 50);
 			area.Zoom = 4;
@@ -164,7 +156,7 @@ namespace DXFEditor.Tests
 			Graphics graphics = Graphics.FromImage(page);
 			graphics.Clear(Color.White);
 
-			Call(editor, "printDocument_PrintPage", null, new PrintPageEventArgs(graphics, Rectangle.Empty, Rectangle.Empty, null));
+			TestSupport.Call(editor, "printDocument_PrintPage", null, new PrintPageEventArgs(graphics, Rectangle.Empty, Rectangle.Empty, null));
 
 			Assert.True(DarkPixels(page, new Rectangle(0, 0, 200, 30)) > 20);
 			Assert.True(DarkPixels(page, new Rectangle(95, 895, 10, 10)) > 2);

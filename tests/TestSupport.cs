@@ -2,6 +2,10 @@ using System;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml;
+using DXFEditor.Controls;
+using DXFEditor.Entities;
+using Framework.Controls;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -65,17 +69,92 @@ namespace DXFEditor.Tests
 		}
 
 		/// <summary>
+		/// A click on the view as the mouse gives it: a move onto the point, then press and release.
+		/// </summary>
+		public static void Click(ViewArea view, int x, int y, MouseButtons button = MouseButtons.Left)
+		{
+			Mouse(view, "OnMouseMove", MouseButtons.None, x, y);
+			Mouse(view, "OnMouseDown", button, x, y);
+			Mouse(view, "OnMouseUp", button, x, y);
+		}
+
+		/// <summary>
+		/// A drag on the view with the left button, moving through the middle of the way.
+		/// </summary>
+		public static void Drag(ViewArea view, int x1, int y1, int x2, int y2)
+		{
+			Mouse(view, "OnMouseMove", MouseButtons.None, x1, y1);
+			Mouse(view, "OnMouseDown", MouseButtons.Left, x1, y1);
+			Mouse(view, "OnMouseMove", MouseButtons.Left, (x1 + x2) / 2, (y1 + y2) / 2);
+			Mouse(view, "OnMouseMove", MouseButtons.Left, x2, y2);
+			Mouse(view, "OnMouseUp", MouseButtons.Left, x2, y2);
+		}
+
+		/// <summary>
+		/// The control of that name and type on the form or control, at any depth.
+		/// </summary>
+		public static T Find<T>(Control parent, string name) where T : Control
+		{
+			return (T)parent.Controls.Find(name, true)[0];
+		}
+
+		/// <summary>
+		/// The entity added last to the layer.
+		/// </summary>
+		public static Entity Last(Layer layer)
+		{
+			EntityList list = Field<EntityList>(layer, "entityList");
+			return list[list.Count - 1];
+		}
+
+		/// <summary>
+		/// A progress bar for loading or saving a drawing, its Tag set as EditorControl sets it.
+		/// </summary>
+		public static XpProgressBar ProgressBar(EditorControl.ProgressBarUsage usage = EditorControl.ProgressBarUsage.XML)
+		{
+			XpProgressBar bar = new XpProgressBar();
+			bar.Tag = usage;
+			return bar;
+		}
+
+		/// <summary>
+		/// Saves the drawing into a new file as EditorControl's saveXML and saveDXF (usage DXF)
+		/// write it, and returns the file's name.
+		/// </summary>
+		public static string Save(Drawing drawing, EditorControl.ProgressBarUsage usage = EditorControl.ProgressBarUsage.XML)
+		{
+			string file = TempFile(".xml");
+			XmlTextWriter writer = new XmlTextWriter(file, null);
+			writer.Formatting = Formatting.Indented;
+			writer.WriteStartDocument();
+			drawing.SaveToStream(writer, ProgressBar(usage));
+			writer.WriteEndDocument();
+			writer.Close();
+			return file;
+		}
+
+		/// <summary>
 		/// Opens the main window as the program does and returns it with its EditorControl.
 		/// </summary>
-		public static FormMain OpenMainWindow(out DXFEditor.Controls.EditorControl editor)
+		public static FormMain OpenMainWindow(out EditorControl editor)
 		{
 			Init();
 			FormMain form = new FormMain();
 			// The window opens its first command-line argument; the test host's "--port" gives an
 			// error box, which is closed here.
 			WhileModal(delegate { form.Show(); Application.DoEvents(); }, delegate(Form box) { box.Close(); });
-			editor = Field<DXFEditor.Controls.EditorControl>(form, "editorControl");
+			editor = Field<EditorControl>(form, "editorControl");
 			return form;
+		}
+
+		/// <summary>
+		/// Opens the main window, does File > New there and returns the new drawing.
+		/// </summary>
+		public static Drawing NewDrawing(out FormMain form, out EditorControl editor)
+		{
+			form = OpenMainWindow(out editor);
+			Field<ToolStripMenuItem>(editor, "newToolStripMenuItem").PerformClick();
+			return Field<Drawing>(editor, "drawing");
 		}
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Reflection;
 using System.Windows.Forms;
 using DXFEditor.Controls;
 using DXFEditor.Entities;
@@ -22,10 +21,8 @@ namespace DXFEditor.Tests
 
 		public ToolJobsTests()
 		{
-			form = TestSupport.OpenMainWindow(out editor);
-			TestSupport.Field<ToolStripMenuItem>(editor, "newToolStripMenuItem").PerformClick();
+			drawing = TestSupport.NewDrawing(out form, out editor);
 			view = TestSupport.Field<ViewArea>(editor, "viewAreaMain");
-			drawing = TestSupport.Field<Drawing>(editor, "drawing");
 		}
 
 		public void Dispose()
@@ -38,37 +35,6 @@ namespace DXFEditor.Tests
 		private void Button(string name)
 		{
 			TestSupport.Field<ToolStripButton>(editor, name).PerformClick();
-		}
-
-		/// <summary>
-		/// Calls the view's own mouse handler as the control's event does. TestSupport.Mouse
-		/// cannot: ViewArea's private OnMouseMove(object, MouseEventArgs) shares its name with
-		/// Control's OnMouseMove(MouseEventArgs), so a lookup by name alone is ambiguous.
-		/// </summary>
-		private void Mouse(string handler, MouseButtons button, int x, int y)
-		{
-			MethodInfo method = typeof(ViewArea).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic,
-				null, new[] { typeof(object), typeof(MouseEventArgs) }, null);
-			method.Invoke(view, new object[] { view, new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, 0) });
-		}
-
-		/// <summary>
-		/// A click as the mouse gives it: a move onto the point, then press and release.
-		/// </summary>
-		private void Click(int x, int y, MouseButtons button = MouseButtons.Left)
-		{
-			Mouse("OnMouseMove", MouseButtons.None, x, y);
-			Mouse("OnMouseDown", button, x, y);
-			Mouse("OnMouseUp", button, x, y);
-		}
-
-		private void Drag(int x1, int y1, int x2, int y2)
-		{
-			Mouse("OnMouseMove", MouseButtons.None, x1, y1);
-			Mouse("OnMouseDown", MouseButtons.Left, x1, y1);
-			Mouse("OnMouseMove", MouseButtons.Left, (x1 + x2) / 2, (y1 + y2) / 2);
-			Mouse("OnMouseMove", MouseButtons.Left, x2, y2);
-			Mouse("OnMouseUp", MouseButtons.Left, x2, y2);
 		}
 
 		private void Escape()
@@ -85,12 +51,6 @@ namespace DXFEditor.Tests
 		{
 			Assert.True(Math.Abs(expected.X - actual.X) < 0.01 && Math.Abs(expected.Y - actual.Y) < 0.01,
 				expected + " expected, got " + actual);
-		}
-
-		private static Entity Last(Layer layer)
-		{
-			EntityList list = TestSupport.Field<EntityList>(layer, "entityList");
-			return list[list.Count - 1];
 		}
 
 		/// <summary>
@@ -114,10 +74,10 @@ namespace DXFEditor.Tests
 		public void LineToolPlacesALineWithTwoClicks()
 		{
 			Button("toolStripButtonInsertLine");
-			Click(50, 50);
-			Click(150, 100);
+			TestSupport.Click(view, 50, 50);
+			TestSupport.Click(view, 150, 100);
 
-			EntityLine line = Assert.IsType<EntityLine>(Last(drawing.ActiveLayer));
+			EntityLine line = Assert.IsType<EntityLine>(TestSupport.Last(drawing.ActiveLayer));
 			Near(Model(50, 50), line.StartPoint);
 			Near(Model(150, 100), line.EndPoint);
 			Assert.IsType<ToolPointer>(view.ActiveTool);
@@ -127,10 +87,10 @@ namespace DXFEditor.Tests
 		public void RectangleToolPlacesAClosedRectangleFromTwoCorners()
 		{
 			Button("toolStripButtonInsertRectangle");
-			Click(50, 50);
-			Click(150, 100);
+			TestSupport.Click(view, 50, 50);
+			TestSupport.Click(view, 150, 100);
 
-			EntityPolyLineData data = (EntityPolyLineData)Last(drawing.ActiveLayer).GetEntityData();
+			EntityPolyLineData data = (EntityPolyLineData)TestSupport.Last(drawing.ActiveLayer).GetEntityData();
 			Assert.True(data.Closed);
 			Assert.Equal(4, data.Points.Count);
 			Near(Model(50, 100), (PointF)data.Points[0]);
@@ -142,12 +102,12 @@ namespace DXFEditor.Tests
 		public void PolylineToolAddsAVertexPerClickAndARightClickClosesIt()
 		{
 			Button("toolStripButtonInsertPolyline");
-			Click(50, 50);
-			Click(150, 50);
-			Click(150, 120);
-			Click(100, 150, MouseButtons.Right);
+			TestSupport.Click(view, 50, 50);
+			TestSupport.Click(view, 150, 50);
+			TestSupport.Click(view, 150, 120);
+			TestSupport.Click(view, 100, 150, MouseButtons.Right);
 
-			EntityPolyLineData data = (EntityPolyLineData)Last(drawing.ActiveLayer).GetEntityData();
+			EntityPolyLineData data = (EntityPolyLineData)TestSupport.Last(drawing.ActiveLayer).GetEntityData();
 			Assert.True(data.Closed);
 			Assert.Equal(3, data.Points.Count);
 			Near(Model(150, 120), (PointF)data.Points[2]);
@@ -157,10 +117,10 @@ namespace DXFEditor.Tests
 		public void CircleToolTakesCentreThenRadius()
 		{
 			Button("toolStripButtonInsertCircle");
-			Click(100, 100);
-			Click(160, 100);
+			TestSupport.Click(view, 100, 100);
+			TestSupport.Click(view, 160, 100);
 
-			EntityCircle circle = Assert.IsType<EntityCircle>(Last(drawing.ActiveLayer));
+			EntityCircle circle = Assert.IsType<EntityCircle>(TestSupport.Last(drawing.ActiveLayer));
 			Near(Model(100, 100), circle.Location);
 			Assert.Equal(view.ViewToModel(60f), circle.Radius, 2);
 		}
@@ -169,11 +129,11 @@ namespace DXFEditor.Tests
 		public void ArcToolTakesCentreStartAndEndAndRepaintsSoTheArcCanBeSnapped()
 		{
 			Button("toolStripButtonInsertArc");
-			Click(100, 100);
-			Click(160, 100);
-			Click(100, 40);
+			TestSupport.Click(view, 100, 100);
+			TestSupport.Click(view, 160, 100);
+			TestSupport.Click(view, 100, 40);
 
-			EntityArcData data = (EntityArcData)Last(drawing.ActiveLayer).GetEntityData();
+			EntityArcData data = (EntityArcData)TestSupport.Last(drawing.ActiveLayer).GetEntityData();
 			Near(Model(100, 100), data.Point);
 			Assert.Equal(0, data.StartAngle, 1);
 			Assert.Equal(90, data.SweepAngle, 1);
@@ -189,11 +149,11 @@ namespace DXFEditor.Tests
 		public void EllipseToolTakesTheAxisThenTheOtherHalfAxis()
 		{
 			Button("toolStripButtonInsertEllipse");
-			Click(50, 100);
-			Click(150, 100);
-			Click(100, 80);
+			TestSupport.Click(view, 50, 100);
+			TestSupport.Click(view, 150, 100);
+			TestSupport.Click(view, 100, 80);
 
-			EntityEllipseData data = (EntityEllipseData)Last(drawing.ActiveLayer).GetEntityData();
+			EntityEllipseData data = (EntityEllipseData)TestSupport.Last(drawing.ActiveLayer).GetEntityData();
 			Near(Model(100, 100), data.Point);
 			Near(Model(150, 100), data.EndPoint);
 			// The ratio is the major half axis over the minor one: 50 over 20 pixels.
@@ -210,16 +170,16 @@ namespace DXFEditor.Tests
 			view.DoPainting();
 
 			Button("toolStripButtonInsertLine");
-			Click(153, 102);
-			Click(103, 73);
-			EntityLine snapped = (EntityLine)Last(drawing.ActiveLayer);
+			TestSupport.Click(view, 153, 102);
+			TestSupport.Click(view, 103, 73);
+			EntityLine snapped = (EntityLine)TestSupport.Last(drawing.ActiveLayer);
 			Assert.Equal(line.EndPoint, snapped.StartPoint);
 			Near(new PointF((line.StartPoint.X + line.EndPoint.X) / 2, (line.StartPoint.Y + line.EndPoint.Y) / 2), snapped.EndPoint);
 
 			Button("toolStripButtonInsertLine");
-			Click(247, 83);
-			Click(300, 150);
-			Assert.Equal(circle.Location, ((EntityLine)Last(drawing.ActiveLayer)).StartPoint);
+			TestSupport.Click(view, 247, 83);
+			TestSupport.Click(view, 300, 150);
+			Assert.Equal(circle.Location, ((EntityLine)TestSupport.Last(drawing.ActiveLayer)).StartPoint);
 		}
 
 		[Fact]
@@ -243,12 +203,12 @@ namespace DXFEditor.Tests
 		public void DimensionToolMeasuresTwoPointsOnItsOwnLayer()
 		{
 			Button("toolStripButtonDimension");
-			Click(50, 100);
-			Click(150, 100);
-			Click(100, 60);
+			TestSupport.Click(view, 50, 100);
+			TestSupport.Click(view, 150, 100);
+			TestSupport.Click(view, 100, 60);
 
 			Layer layer = drawing.GetLayerByName(Settings.GetString("LayerDimensions"));
-			EntityDimension dimension = Assert.IsType<EntityDimension>(Last(layer));
+			EntityDimension dimension = Assert.IsType<EntityDimension>(TestSupport.Last(layer));
 			Near(Model(50, 100), dimension.FirstPoint);
 			Near(Model(150, 100), dimension.SecondPoint);
 			Assert.Equal(DimOrientation.Horizontal, dimension.Orientation);
@@ -261,11 +221,11 @@ namespace DXFEditor.Tests
 		public void DimensionPlacedBesideItsPointsMeasuresVerticallyAndKeepsThatOrientation()
 		{
 			Button("toolStripButtonDimension");
-			Click(50, 100);
-			Click(150, 120);
-			Click(200, 110);
+			TestSupport.Click(view, 50, 100);
+			TestSupport.Click(view, 150, 120);
+			TestSupport.Click(view, 200, 110);
 
-			EntityDimension dimension = (EntityDimension)Last(drawing.GetLayerByName(Settings.GetString("LayerDimensions")));
+			EntityDimension dimension = (EntityDimension)TestSupport.Last(drawing.GetLayerByName(Settings.GetString("LayerDimensions")));
 			Assert.Equal(DimOrientation.Vertical, dimension.Orientation);
 			Near(Model(200, 120), dimension.LineDefPoint);
 			// A saved dimension gets its orientation back from this: equal Y means vertical.
@@ -282,16 +242,16 @@ namespace DXFEditor.Tests
 			EntityLine[] lines = TwoLines();
 			PointF start = lines[0].StartPoint;
 
-			Click(70, 40);
+			TestSupport.Click(view, 70, 40);
 			Assert.Equal(new Entity[] { lines[0] }, drawing.GetSelectedList());
-			Drag(70, 40, 90, 50);
+			TestSupport.Drag(view, 70, 40, 90, 50);
 			Near(new PointF(start.X + view.ViewToModel(20f), start.Y - view.ViewToModel(10f)), lines[0].StartPoint);
 
 			Button("toolStripButtonDeleteEntity");
 			Assert.True(lines[0].Deleted);
 			Assert.Equal(1, drawing.Layers.EntityCount);
 
-			Drag(20, 120, 160, 160);
+			TestSupport.Drag(view, 20, 120, 160, 160);
 			Assert.Equal(new Entity[] { lines[1] }, drawing.GetSelectedList());
 			TestSupport.Field<ToolStripMenuItem>(editor, "deleteToolStripMenuItem").PerformClick();
 			Assert.Equal(0, drawing.Layers.EntityCount);
@@ -303,16 +263,16 @@ namespace DXFEditor.Tests
 			TwoLines();
 			ToolStripButton delete = TestSupport.Field<ToolStripButton>(editor, "toolStripButtonDeleteEntity");
 
-			Click(70, 40);
-			Click(70, 140);
+			TestSupport.Click(view, 70, 40);
+			TestSupport.Click(view, 70, 140);
 			Assert.Equal(2, drawing.GetSelectedList().Count);
 			Escape();
 			Assert.Empty(drawing.GetSelectedList());
 			Assert.False(delete.Enabled);
 
-			Click(70, 40);
+			TestSupport.Click(view, 70, 40);
 			Assert.True(delete.Enabled);
-			Click(300, 300);
+			TestSupport.Click(view, 300, 300);
 			Assert.Empty(drawing.GetSelectedList());
 			Assert.False(delete.Enabled);
 		}
@@ -322,9 +282,9 @@ namespace DXFEditor.Tests
 		{
 			EntityLine[] lines = TwoLines();
 
-			Drag(20, 20, 100, 60);
+			TestSupport.Drag(view, 20, 20, 100, 60);
 			Assert.Empty(drawing.GetSelectedList());
-			Drag(100, 60, 20, 20);
+			TestSupport.Drag(view, 100, 60, 20, 20);
 			Assert.Equal(new Entity[] { lines[0] }, drawing.GetSelectedList());
 		}
 
@@ -351,17 +311,17 @@ namespace DXFEditor.Tests
 			drawing.ActiveLayer.AddEntity(polyLine);
 			view.DoPainting();
 			Button("toolStripButtonPointer");
-			Click(90, 40);
+			TestSupport.Click(view, 90, 40);
 
-			Click(140, 40);
-			Click(180, 60);
+			TestSupport.Click(view, 140, 40);
+			TestSupport.Click(view, 180, 60);
 			EntityPolyLineData data = (EntityPolyLineData)polyLine.GetEntityData();
 			Near(Model(40, 40), (PointF)data.Points[0]);
 			Near(Model(180, 60), (PointF)data.Points[1]);
 			Near(Model(140, 140), (PointF)data.Points[2]);
 
-			Click(140, 140);
-			Mouse("OnMouseMove", MouseButtons.None, 200, 200);
+			TestSupport.Click(view, 140, 140);
+			TestSupport.Mouse(view, "OnMouseMove", MouseButtons.None, 200, 200);
 			Escape();
 			Near(Model(140, 140), (PointF)((EntityPolyLineData)polyLine.GetEntityData()).Points[2]);
 		}
