@@ -346,8 +346,8 @@ namespace DXFEditor
             return;
         }
         /// <summary>
-        /// Fits the rectangle into the client area, leaving a margin. A zero width or height makes
-        /// the first ratio infinite, and then the zoom is clamped to maxZoomValue.
+        /// Fits the rectangle into the client area, leaving a margin. A zero width and height (one
+        /// point) make both ratios infinite, and then the zoom is clamped to maxZoomValue.
         /// </summary>
         private void ZoomToRectangle(RectangleF rectangle)
         {
@@ -363,7 +363,7 @@ namespace DXFEditor
             if (flag)
                 this.zoom = Math.Min(maxZoomValue, zoom - 0.05f);
             else
-                this.zoom = Math.Min(maxZoomValue, zoom - zoom / 10);
+                this.zoom = Math.Min(maxZoomValue, zoom * 0.9f);
             Rectangle rectangle1 = this.ModelToView(rectangle);
             // Centers the rectangle. rectangle.Top is the smaller y, which in model space is the
             // bottom edge.
@@ -660,7 +660,8 @@ namespace DXFEditor
                 {
                     Rectangle contains = new Rectangle(0, 0, backBuffer.ViewSize.Width, backBuffer.ViewSize.Height);
                     // If the invalid area extends past the buffer (for example after a resize), it
-                    // does a full repaint; otherwise it just re-blits.
+                    // does a full repaint; otherwise it just re-blits. The bird view's rectangle is
+                    // not in the buffer, so it is drawn again either way.
                     if (!contains.Contains(e.ClipRectangle))
                     {
                         DoPainting();
@@ -669,6 +670,7 @@ namespace DXFEditor
                     else
                     {
                         PaintBackBuffer();
+                        drawing.RefreshBirdView();
                     }
                 }
                 else
