@@ -41,6 +41,8 @@ namespace DXFEditor
         private float zoom;								//Scaling factor from World units to Screen pixels
         private static float minZoomValue = 0.001f;
         private static float maxZoomValue = 5000;
+        private PointF lastOrigin;						//Origin before the last zoom, for ZoomLast
+        private float lastZoom;							//Zoom before the last zoom; 0 while there was none
 
         private Drawing drawing;
         private Tools.Tool activeTool;					// Tool for handling MouseMove/Click events
@@ -278,6 +280,7 @@ namespace DXFEditor
 
         public void SetZoomLevel(int delta)
         {
+            KeepLastView(this.Origin, this.zoom);
             Rectangle rectangle = this.ClientRectangle;
             Point center = new Point(rectangle.Width / 2, this.ClientRectangle.Height / 2);
             PointF func = ViewToModel(new Point(center.X, center.Y));
@@ -351,6 +354,7 @@ namespace DXFEditor
         /// </summary>
         private void ZoomToRectangle(RectangleF rectangle)
         {
+            KeepLastView(this.Origin, this.zoom);
             this.zoom = Math.Min(this.ClientSize.Height / rectangle.Height, this.ClientSize.Width / rectangle.Width);
             bool flag = false;
             // Raises the zoom in steps of 0.05 until one side would exceed the client area, then
@@ -371,6 +375,29 @@ namespace DXFEditor
             this.originY = rectangle.Top - (this.ViewToModel((this.ClientSize.Height - rectangle1.Height) / 2));
             this.drawing.RefreshBirdView();
             this.DoZoomValueChangeEvent(this.zoom, this.viewAreaType);
+        }
+
+        /// <summary>
+        /// Keeps the view that ZoomLast gives back.
+        /// </summary>
+        public void KeepLastView(PointF origin, float zoom)
+        {
+            this.lastOrigin = origin;
+            this.lastZoom = zoom;
+        }
+        /// <summary>
+        /// Gives back the view from before the last zoom. Does nothing before the first zoom.
+        /// </summary>
+        public void ZoomLast()
+        {
+            if (lastZoom == 0)
+                return;
+            this.Origin = lastOrigin;
+            this.zoom = lastZoom;
+            this.drawing.RefreshBirdView();
+            this.DoZoomValueChangeEvent(this.zoom, this.viewAreaType);
+            DoPainting();
+            UpdateScrollBars();
         }
 
         /// Pan ///////////////////////////////////////////////////////////////

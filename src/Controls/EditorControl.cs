@@ -738,6 +738,7 @@ namespace DXFEditor.Controls
 			this.toolStripButtonZoomLast.DisplayStyle = System.Windows.Forms.ToolStripItemDisplayStyle.Image;
 			resources.ApplyResources(this.toolStripButtonZoomLast, "toolStripButtonZoomLast");
 			this.toolStripButtonZoomLast.Name = "toolStripButtonZoomLast";
+			this.toolStripButtonZoomLast.Click += new System.EventHandler(this.toolStripButtonZoomLast_Click);
 			// 
 			// toolStripButtonMagnifyGlass
 			// 
@@ -1516,6 +1517,11 @@ namespace DXFEditor.Controls
 		private void toolStripButtonZoomSelection_Click(object sender, EventArgs e)
 		{
 			viewAreaMain.ZoomToSelection();
+		}
+
+		private void toolStripButtonZoomLast_Click(object sender, EventArgs e)
+		{
+			viewAreaMain.ZoomLast();
 		}
 
 		private void toolStripButtonZoomWindow_Click(object sender, EventArgs e)

@@ -19,6 +19,9 @@ namespace DXFEditor.Tools
 			{
 				zoomDynamicActive = true;
 				lastPoint = new System.Drawing.Point(e.X, e.Y);
+				// Each step of the drag is a zoom; Last zoom gives back the view from before the drag.
+				startOrigin = viewArea.Origin;
+				startZoom = viewArea.Zoom;
 			}
 		}
 		
@@ -38,6 +41,8 @@ namespace DXFEditor.Tools
 		
 		public override void OnMouseUp(MouseEventArgs e)
 		{
+			if (zoomDynamicActive && viewArea.Zoom != startZoom)
+				viewArea.KeepLastView(startOrigin, startZoom);
 			zoomDynamicActive = false;
 		}
 		
@@ -49,5 +54,7 @@ namespace DXFEditor.Tools
 		
 		private System.Drawing.Point lastPoint;
 		private bool zoomDynamicActive;
+		private PointF startOrigin;
+		private float startZoom;
 	}
 }
