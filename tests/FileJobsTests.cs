@@ -203,6 +203,20 @@ namespace DXFEditor.Tests
 			Assert.Equal(DXFspec.COLOR_BYLAYER, ((PropertyTable)TestSupport.Field<PropertyGrid>(editor, "propertyGrid").SelectedObjects[0])[Settings.GetString("Color")]);
 		}
 
+		[Fact]
+		public void ClearedDimensionTextOverrideShowsTheMeasureAgain()
+		{
+			EntityDimension dimension = new EntityDimension(new PointF(0, 0), new PointF(8, 0), new PointF(8, 3));
+			Drawing.ActiveLayer.AddEntity(dimension);
+			string measure = dimension.Text;
+			Select(dimension);
+
+			EditInGrid(Settings.GetString("TextOverride"), "ABC");
+			Assert.Equal("ABC", dimension.Text);
+			EditInGrid(Settings.GetString("TextOverride"), "");
+			Assert.Equal(measure, dimension.Text);
+		}
+
 		#endregion
 
 		#region Rules

@@ -112,6 +112,9 @@ namespace DXFEditor.Entities
 				lineDefPoint.X = (float)propertyTable[Settings.GetString("LineDefPoint") + " X"];
 				lineDefPoint.Y = (float)propertyTable[Settings.GetString("LineDefPoint") + " Y"];
 				textOverride = (string)propertyTable[Settings.GetString("TextOverride")];
+				// A cleared override is stored as null, so that Text falls back to the measure.
+				if( textOverride == "" )
+					textOverride = null;
 			}
 
 			base.SetProperties(true);
