@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using System.Xml;
 using DXFEditor.Controls;
 using DXFEditor.Entities;
@@ -113,13 +114,83 @@ namespace DXFEditor.Tests
 
 			Drawing opened = new Drawing(ToXml(ToDxf(saved)), "drawing.dxf", TestSupport.ProgressBar(EditorControl.ProgressBarUsage.DXF));
 
-			// DXF needs a positive text width factor; a new text has 0, which nothing reads.
+			// DXF needs a positive text width factor; a new text has 0, which nothing reads. A layer
+			// from a DXF has its name as its internal name, one made in the editor has none.
 			XmlDocument before = Read(saved), after = Read(Save(opened));
 			foreach (XmlDocument doc in new[] { before, after })
-				foreach (XmlNode node in doc.SelectNodes("//widthFactor"))
+				foreach (XmlNode node in doc.SelectNodes("//widthFactor | //internalName"))
 					node.ParentNode.RemoveChild(node);
 			Assert.Equal(before.SelectSingleNode("//layers").OuterXml, after.SelectSingleNode("//layers").OuterXml);
 			Assert.Equal(before.SelectSingleNode("//bounds").OuterXml, after.SelectSingleNode("//bounds").OuterXml);
+		}
+
+		[Fact]
+		public void IndexLayerNumbersTheHsLayerOfAnOpenedDxf()
+		{
+			string dxf = Dxf("0|LWPOLYLINE|8|hs|90|4|70|1|10|0|20|0|10|10|20|0|10|10|20|10|10|0|20|10");
+			EditorControl editor;
+			FormMain form = TestSupport.OpenMainWindow(out editor);
+			try
+			{
+				TestSupport.Call(editor, "openFile", dxf);
+				Drawing drawing = TestSupport.Field<Drawing>(editor, "drawing");
+				ToolStripButton button = TestSupport.Field<ToolStripButton>(editor, "toolStripButtonIndexLayer");
+				// Shown as the editor shows it when Settings.xml has ShowKitchenTools true.
+				button.Visible = true;
+
+				TestSupport.WhileModal(() => button.PerformClick(), dialog =>
+				{
+					TestSupport.Find<TextBox>(dialog, "textBoxTextValue").Text = "Room";
+					TestSupport.Find<Button>(dialog, "buttonOK").PerformClick();
+				});
+
+				// The number, its two diagonal lines and its circle.
+				Assert.Equal(4, drawing.GetLayerByName(Settings.GetString("LayerLabels")).EntityCount);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// Whether the bitmap has a light pixel within two pixels of the point.
+		/// </summary>
+		private static bool Drawn(Bitmap bitmap, Point point)
+		{
+			for (int x = point.X - 2; x <= point.X + 2; x++)
+				for (int y = point.Y - 2; y <= point.Y + 2; y++)
+					if (bitmap.GetPixel(x, y).GetBrightness() > 0.5f)
+						return true;
+			return false;
+		}
+
+		[Fact]
+		public void BlockInsertsAreDrawnMovedRotatedAndScaled()
+		{
+			// A block of a line from (0, 0) to (2, 0) and a circle of radius 1 at (2, 1), inserted
+			// at (0, 0), and at (10, 0) scaled by 2 and rotated by 45 degrees.
+			string dxf = Dxf("0|INSERT|8|0|2|B|10|0|20|0|0|INSERT|8|0|2|B|10|10|20|0|41|2|42|2|50|45", "",
+				"0|BLOCK|8|0|2|B|70|0|10|0|20|0|0|LINE|8|0|10|0|20|0|11|2|21|0|0|CIRCLE|8|0|10|2|20|1|40|1|0|ENDBLK|8|0");
+			EditorControl editor;
+			FormMain form = TestSupport.OpenMainWindow(out editor);
+			try
+			{
+				TestSupport.Call(editor, "openFile", dxf);
+				ViewArea view = TestSupport.Field<ViewArea>(editor, "viewAreaMain");
+				Bitmap bitmap = view.BackBuffer.GetViewBitmap();
+
+				// The plain insert: the line's middle, and the circle's top and right.
+				foreach (PointF point in new[] { new PointF(1, 0), new PointF(2, 2), new PointF(3, 1) })
+					Assert.True(Drawn(bitmap, view.ModelToView(point)), "nothing at " + point);
+				// The other: the line runs to (12.83, 2.83); the circle, of radius 2, is at (11.41, 4.24).
+				foreach (PointF point in new[] { new PointF(11.41f, 1.41f), new PointF(11.41f, 6.24f), new PointF(9.41f, 4.24f), new PointF(13.41f, 4.24f) })
+					Assert.True(Drawn(bitmap, view.ModelToView(point)), "nothing at " + point);
+			}
+			finally
+			{
+				form.Dispose();
+			}
 		}
 
 		/// <summary>

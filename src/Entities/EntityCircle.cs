@@ -169,18 +169,19 @@ namespace DXFEditor.Entities
 		{
 			GraphicsPath path = new GraphicsPath();
 			Pen pen = Pens.White;
-			RectangleF boundsF = new RectangleF(point.X - radius, point.Y - radius, 2 * radius, 2 * radius);
+			RectangleF boundsF = new RectangleF(point.X + insertPoint.X - radius, point.Y + insertPoint.Y - radius, 2 * radius, 2 * radius);
 			Rectangle bounds = view.ModelToView(boundsF);
 			Point insertP = view.ModelToView(insertPoint);
 
 			path.AddEllipse(bounds);
 
 			Matrix matrix = new Matrix();
-			// The rotation is negated as 360 - rotation because view Y is flipped relative to
-			// world Y.
+			// Rotated and scaled about the insert point. The rotation is negated as 360 - rotation
+			// because view Y is flipped relative to world Y.
 			matrix.RotateAt(360.0f - rotation, insertP);
+			matrix.Translate(insertP.X, insertP.Y);
 			matrix.Scale(scaleX, scaleY);
-			matrix.Translate(insertP.X, -insertP.Y);
+			matrix.Translate(-insertP.X, -insertP.Y);
 
 			path.Transform(matrix);
 			graphics.DrawPath(pen, path);

@@ -107,13 +107,13 @@ namespace DXFEditor.Entities
 					entityPath.AddRectangle(newedPathRectangle);
 				}
 			}
-            // Rotation is about the insertion point and uses 360 minus the angle to match the
-            // flipped screen direction.
+            // Rotated and scaled about the insertion point, as the children are drawn. Model y
+            // grows up, so the angle is not negated here.
             Matrix rotationMatrix = new Matrix();
-            rotationMatrix.RotateAt(360.0f - this.rotationAngle, this.point);
-            // Scale is applied after the rotation and about the origin, not about the insertion
-            // point.
+            rotationMatrix.RotateAt(this.rotationAngle, this.point);
+            rotationMatrix.Translate(point.X, point.Y);
             rotationMatrix.Scale(scaleX, scaleY);
+            rotationMatrix.Translate(-point.X, -point.Y);
             entityPath.Transform(rotationMatrix);
 		}
 

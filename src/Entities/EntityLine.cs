@@ -239,10 +239,13 @@ namespace DXFEditor.Entities
 
 			graphics.DrawLine(Pens.Red, ins, new Point(ins.X + 2, ins.Y));
 
+			// Rotated and scaled about the insert point; the angle is negated as view y is flipped.
 			Matrix matrix = new Matrix();
 			matrix.RotateAt(360 - rotation, ins);
+			matrix.Translate(ins.X, ins.Y);
 			matrix.Scale(scaleX, scaleY);
-			matrix.Translate(ins.X * (1 - scaleX), 0);
+			matrix.Translate(-ins.X, -ins.Y);
+			insertPath.Transform(matrix);
 
 			graphics.DrawPath(pen, insertPath);
 

@@ -434,6 +434,8 @@ namespace
 				XMLElement* e = list->InsertNewChildElement("layer");
 				std::string lineType = lineTypeName(layer.lineType);
 				text(e, "name", fromDxf(layer.name));
+				// A layer from a DXF keeps its name there as its internal name.
+				text(e, "internalName", fromDxf(layer.name));
 				text(e, "visible", layer.visible ? "True" : "False");
 				text(e, "frozen", layer.frozen ? "True" : "False");
 				text(e, "color", std::to_string(layer.color >= 1 && layer.color <= 255 ? layer.color : 7));
