@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Windows.Forms;
 using DXFEditor.Controls;
 using Xunit;
@@ -41,6 +43,54 @@ namespace DXFEditor.Tests
 				Assert.Equal(0, drawing.Layers.EntityCount);
 				Assert.True(entities.Enabled);
 				Assert.Equal("Default", TestSupport.Field<ToolStripComboBox>(editor, "comboBoxActiveLayer").Text);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
+		[Fact]
+		public void WithKitchenToolsEveryToolbarStaysInsideTheTopPanelWhenTheWindowIsWidened()
+		{
+			// EditorControl reads Settings.xml beside the running program, here the test host.
+			string settings = Path.GetDirectoryName(Environment.GetCommandLineArgs()[0]) + "\\Settings.xml";
+			string saved = File.Exists(settings) ? File.ReadAllText(settings) : null;
+			File.WriteAllText(settings, "<?xml version=\"1.0\"?><DXFEditorSettings><ShowKitchenTools>True</ShowKitchenTools></DXFEditorSettings>");
+			EditorControl editor;
+			FormMain form;
+			try
+			{
+				form = TestSupport.OpenMainWindow(out editor);
+			}
+			finally
+			{
+				if (saved == null)
+					File.Delete(settings);
+				else
+					File.WriteAllText(settings, saved);
+			}
+			try
+			{
+				Assert.True(TestSupport.Field<ToolStripButton>(editor, "toolStripButtonIndexLayer").Available);
+				ToolStripContainer container = TestSupport.Field<ToolStripContainer>(editor, "toolStripContainerMain");
+				ToolStripPanel panel = container.TopToolStripPanel;
+				// The starting width, then the width a maximizing or tiling window manager gives
+				// the window once it is shown.
+				foreach (int width in new[] { form.Width, 1280 })
+				{
+					form.Width = width;
+					Application.DoEvents();
+					foreach (ToolStrip toolbar in panel.Controls)
+					{
+						Assert.True(panel.ClientRectangle.Contains(toolbar.Bounds), toolbar.Name + " " + toolbar.Bounds + " is outside the top panel " + panel.Bounds);
+						foreach (ToolStripItem item in toolbar.Items)
+						{
+							Assert.False(item.Available && item.IsOnOverflow, item.Name + " is in an overflow");
+						}
+					}
+					Assert.True(container.ContentPanel.Top >= panel.Bottom, "the content panel starts above the top panel's bottom");
+				}
 			}
 			finally
 			{

@@ -1342,6 +1342,11 @@ namespace DXFEditor.Controls
 				// same layout, leaving it over its neighbour; sized here, they are only moved.
 				foreach (ToolStrip toolStrip in toolStripContainerMain.TopToolStripPanel.Controls)
 					toolStrip.Size = toolStrip.GetPreferredSize(Size.Empty);
+				// Mono's panel makes its rows once, at its first layout, but as an AutoSize panel it
+				// takes its height from a flow of the toolbars at the current width: once the
+				// window is wider that can be a row fewer, hiding the last row. Without AutoSize
+				// the panel's height is that of its rows.
+				toolStripContainerMain.TopToolStripPanel.AutoSize = false;
 
 			} 
 			catch (Exception exc)
