@@ -2805,8 +2805,9 @@ namespace DXFEditor.Controls
 			{
 				// The header font is HeaderHeight / 1.5 pixels, truncated; a header height of 30
 				// gives a 20-pixel font.
-				Font font = new Font(FontFamily.GenericSerif, (int) (printArea.HeaderHeight / 1.5f), GraphicsUnit.Pixel);
-				e.Graphics.DrawString(printArea.HeaderText, font, Brushes.Black, printArea.PrintableArea.Left + printArea.HeaderMarginX, printArea.PrintableArea.Top + printArea.HeaderMarginY);
+				GraphicsPath path = new GraphicsPath();
+				path.AddString(printArea.HeaderText, FontFamily.GenericSerif, 0, (int) (printArea.HeaderHeight / 1.5f), new PointF(printArea.PrintableArea.Left + printArea.HeaderMarginX, printArea.PrintableArea.Top + printArea.HeaderMarginY), StringFormat.GenericDefault);
+				e.Graphics.FillPath(Brushes.Black, path);
 			}
 		}
 

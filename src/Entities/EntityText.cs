@@ -221,7 +221,6 @@ namespace DXFEditor.Entities
 			float hDraw = printArea.ModelToView(height);
 			if (hDraw >= 1)
 			{
-				Font font = new Font(fontFamily, hDraw, GraphicsUnit.Pixel);
 				Brush brush = new SolidBrush(this.GetPrintPen(printArea).Color);
 				
 				
@@ -240,10 +239,7 @@ namespace DXFEditor.Entities
 				Matrix rotate = new Matrix();
 				rotate.RotateAt(360 - rotationAngle, origin);
 				path.Transform(rotate);
-				// The printer transform is left rotated afterwards, so later print calls must set
-				// their own transform.
-				printArea.PrintDC.Transform = rotate;
-				printArea.PrintDC.DrawString(textValue, font, brush, origin, strFormat);
+				printArea.PrintDC.FillPath(brush, path);
 			}
 		}
 
