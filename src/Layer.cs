@@ -747,7 +747,7 @@ namespace DXFEditor
 		{
 			EntityPolyLine first = x as EntityPolyLine;
 			EntityPolyLine second = y as EntityPolyLine;
-			int result = first.DBSerial.CompareTo(second.DBSerial);
+			int result = (first.DBSerial ?? "").CompareTo(second.DBSerial ?? "");
 			if (result == 0)
 			{
 				RectangleF firstBounds = first.GetPolylineBounds();

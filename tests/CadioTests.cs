@@ -127,7 +127,8 @@ namespace DXFEditor.Tests
 		[Fact]
 		public void IndexLayerNumbersTheHsLayerOfAnOpenedDxf()
 		{
-			string dxf = Dxf("0|LWPOLYLINE|8|hs|90|4|70|1|10|0|20|0|10|10|20|0|10|10|20|10|10|0|20|10");
+			// A small shape first and a larger one; neither has a serial, so the larger is number 1.
+			string dxf = Dxf("0|LWPOLYLINE|8|hs|90|4|70|1|10|20|20|0|10|24|20|0|10|24|20|4|10|20|20|4|0|LWPOLYLINE|8|hs|90|4|70|1|10|0|20|0|10|10|20|0|10|10|20|10|10|0|20|10");
 			EditorControl editor;
 			FormMain form = TestSupport.OpenMainWindow(out editor);
 			try
@@ -144,8 +145,11 @@ namespace DXFEditor.Tests
 					TestSupport.Find<Button>(dialog, "buttonOK").PerformClick();
 				});
 
-				// The number, its two diagonal lines and its circle.
-				Assert.Equal(4, drawing.GetLayerByName(Settings.GetString("LayerLabels")).EntityCount);
+				// Each shape's number, its two diagonal lines and its circle; number 2's circle last.
+				Layer labels = drawing.GetLayerByName(Settings.GetString("LayerLabels"));
+				Assert.Equal(8, labels.EntityCount);
+				RectangleF circle = TestSupport.Last(labels).GetBoundingRectangle();
+				Assert.True(new RectangleF(20, 0, 4, 4).Contains(circle.X + circle.Width / 2, circle.Y + circle.Height / 2));
 			}
 			finally
 			{

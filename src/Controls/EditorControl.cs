@@ -1399,9 +1399,10 @@ namespace DXFEditor.Controls
 			enableMenus(true);
 
 			// The order matters: reset, zoom to the extents, then size the scroll bars to the
-			// resulting zoom.
+			// resulting zoom. Last zoom does nothing until the user zooms in this drawing.
 			this.viewAreaMain.Reset();
 			this.viewAreaMain.ZoomExtents();
+			this.viewAreaMain.KeepLastView(PointF.Empty, 0);
 			this.viewAreaMain.UpdateScrollBars();
 
 			viewAreaMain.Enabled = true;

@@ -462,14 +462,9 @@ namespace DXFEditor.Entities
 					Matrix m = new Matrix();
 					m.RotateAt( 270, textPoint );
 					textPath.Transform( m );
-
-					// The print context is rotated for the vertical case and then reset after
-					// drawing. The reset keeps the rotation from leaking into later prints.
-					printArea.PrintDC.Transform = m;
 				}
 
-				printArea.PrintDC.DrawString( Text, font, textBrush, textPoint, format );
-				printArea.PrintDC.ResetTransform();
+				printArea.PrintDC.FillPath( textBrush, textPath );
 			}
 		}
 
