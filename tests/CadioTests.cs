@@ -157,6 +157,26 @@ namespace DXFEditor.Tests
 			}
 		}
 
+		[Fact]
+		public void OpenedDxfBoundsTakeATextsSecondPointOnlyWhenItsJustificationUsesIt()
+		{
+			// A left text, which has no second point, and a centred text placed at its second point.
+			string dxf = Dxf("0|LINE|8|PLAN|10|5000|20|3000|11|5300|21|3000|0|LINE|8|PLAN|10|5000|20|3000|11|5000|21|3200|" +
+				"0|TEXT|8|0|10|5020|20|3020|40|12|1|Plan 1|0|TEXT|8|0|10|5350|20|3100|40|12|1|North|72|1|11|5400|21|3100");
+			EditorControl editor;
+			FormMain form = TestSupport.OpenMainWindow(out editor);
+			try
+			{
+				TestSupport.Call(editor, "openFile", dxf);
+
+				Assert.Equal(new RectangleF(5000, 3000, 400, 200), TestSupport.Field<Drawing>(editor, "drawing").Bounds);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
 		/// <summary>
 		/// Whether the bitmap has a light pixel within two pixels of the point.
 		/// </summary>

@@ -517,7 +517,8 @@ namespace
 				text(e, "widthFactor", number(widthFactor));
 				text(e, "oblique", "0");
 				text(e, "generationFlag", std::to_string(generationFlag));
-				point(e, "secondPoint", x2, y2);
+				// Left text leaves its second point unused; it does not grow the bounds.
+				point(e, "secondPoint", x2, y2, justification != 0);
 			}
 		}
 
@@ -534,12 +535,13 @@ namespace
 			parent->InsertNewChildElement(name)->SetText(value.c_str());
 		}
 
-		void point(XMLElement* parent, const char* name, double x, double y)
+		void point(XMLElement* parent, const char* name, double x, double y, bool grows = true)
 		{
 			XMLElement* e = parent->InsertNewChildElement(name);
 			e->SetAttribute("x", number(x).c_str());
 			e->SetAttribute("y", number(y).c_str());
-			extend(x, y);
+			if (grows)
+				extend(x, y);
 		}
 
 		/// Grows the drawing bounds; only model space counts.
