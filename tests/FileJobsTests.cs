@@ -256,6 +256,24 @@ namespace DXFEditor.Tests
 		}
 
 		[Fact]
+		public void FailedDxfSaveLeavesTheDrawingModifiedAndTheSaveQuestionStays()
+		{
+			string folder = Path.Combine(TestSupport.Init(), Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			string file = Path.Combine(folder, "drawing.dxf");
+			TestSupport.Call(editor, "saveFile", file);
+			Directory.Delete(folder, true);
+			Modify();
+			bool result = true;
+
+			TestSupport.WhileModal(() => TestSupport.Call(editor, "saveFile", Path.Combine(folder, "other.dxf")), Answer(DialogResult.OK));
+			Assert.Equal(file, Drawing.SourceFile);
+			TestSupport.WhileModal(() => result = editor.SaveModified(), Answer(DialogResult.Yes));
+			Assert.False(result);
+			Assert.True(Drawing.Modified);
+		}
+
+		[Fact]
 		public void CancelInTheSaveQuestionKeepsTheDrawingWhenARecentFileIsChosen()
 		{
 			string file = SaveAs();

@@ -1991,8 +1991,14 @@ namespace DXFEditor.Controls
 				xmlw.Close();
 
 				// Passing this.Handle routes the converter's progress to OnNotifyMessage. The DXF
-				// is produced from the XML just written to the temporary file.
-				ConvertXmlToDxf(xmlTemp, fileName, this.Handle);
+				// is produced from the XML just written to the temporary file. If the converter
+				// fails, the drawing stays modified and keeps its source file.
+				if (!ConvertXmlToDxf(xmlTemp, fileName, this.Handle))
+				{
+					drawing.DoModified();
+					Utils.ShowError(string.Format("{0} {1}", Settings.GetString("ErrorSaveDXF"), fileName), null);
+					return;
+				} //end if
 				drawing.SourceFile = fileName;
 				this.setTitle(false);
 				Settings.AddRecentFile(fileName);
@@ -2704,9 +2710,10 @@ namespace DXFEditor.Controls
 					if (result == DialogResult.Yes)
 					{
 						// Yes saves by the same route as Save, including the Save As dialog for a
-						// drawing that has never been saved.
+						// drawing that has never been saved. A cancelled or failed save leaves the
+						// drawing modified, and the caller stops.
 						this.saveToolStripMenuItem_Click(this, null);
-						return true;
+						return !drawing.Modified;
 					}
 					else if (result == DialogResult.Cancel)
 					{
