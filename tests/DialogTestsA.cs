@@ -347,6 +347,17 @@ namespace DXFEditor.Tests
 			Assert.Equal(new Point(location.X + 20, location.Y - 10), magnifier.Location);
 			Assert.Equal(origin.X + 2, glass.Origin.X, 3);
 			Assert.Equal(origin.Y + 1, glass.Origin.Y, 3);
+
+			// Dragged past the left edge, the window stops with its centre on the edge, and the
+			// view's centre shows the source point under the window's centre.
+			glass.ActiveTool.OnMouseDown(Left(50, 50));
+			glass.ActiveTool.OnMouseMove(Left(-1000, 50));
+			glass.ActiveTool.OnMouseUp(Left(-1000, 50));
+			Point centre = source.PointToClient(new Point(magnifier.Left + magnifier.Width / 2, magnifier.Top + magnifier.Height / 2));
+			PointF shown = glass.ViewToModel(new Point(glass.ClientSize.Width / 2, glass.ClientSize.Height / 2));
+			Assert.Equal(0, centre.X);
+			Assert.Equal(source.ViewToModel(centre).X, shown.X, 1);
+			Assert.Equal(source.ViewToModel(centre).Y, shown.Y, 1);
 			magnifier.Close();
 			host.Close();
 		}

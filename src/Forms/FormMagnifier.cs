@@ -169,13 +169,17 @@ namespace DXFEditor.Forms
         if(actualMidTop>this.viewAreaSource.ClientSize.Height)
           this.Top=screenPoint.Y+this.viewAreaSource.ClientSize.Height-hh;
 
+        //A clamp above moved the window: project from where it stands now.
+        actualTop=this.Top-screenPoint.Y;
+        actualLeft=this.Left-screenPoint.X;
+
         //Compute the window's center point and project it:
         Point pointTopLeft=new Point(actualLeft+hw,actualTop+hh);        
         PointF pointModelTopLeft=this.viewAreaSource.ViewToModel(pointTopLeft);
-        // Half sizes come from the form and are converted at the magnifier zoom, so the projected
+        // Half sizes come from the view and are converted at the magnifier zoom, so the projected
         // point lands at the view's centre.
-        float tlx=this.viewArea.ViewToModel((float)hw);
-        float tly=this.viewArea.ViewToModel((float)hh);
+        float tlx=this.viewArea.ViewToModel(this.viewArea.ClientSize.Width/2f);
+        float tly=this.viewArea.ViewToModel(this.viewArea.ClientSize.Height/2f);
         float newOriginX=pointModelTopLeft.X-tlx;
         float newOriginY=pointModelTopLeft.Y-tly;
         
