@@ -248,6 +248,7 @@ namespace DXFEditor.Tests
 			basic.SelectedColorChangeEvent += (sender, e) => picked = e.ColorIndex;
 
 			Assert.Equal(new Size(322, 130), main.Size);
+			Assert.Equal(-1, main.SelectedIndex);
 			Click(main, 5 + 2 * 13, 5 + 1 * 12);
 			Assert.Equal(36, picked);
 			Click(main, 5 + 2 * 13, 5 + 7 * 12);
@@ -257,6 +258,9 @@ namespace DXFEditor.Tests
 			Click(basic, 5 + 3 * 17, 5 + 17);
 			Assert.Equal(253, picked);
 			Assert.Equal(253, basic.SelectedIndex);
+			// A new table type drops the old table's selection.
+			main.TableType = ColorTableType.Basic;
+			Assert.Equal(-1, main.SelectedIndex);
 		}
 
 		[Fact]
@@ -272,9 +276,12 @@ namespace DXFEditor.Tests
 			Assert.Equal(-1, TestSupport.Find<ColorTableControl>(dialog, "colorTableControl").SelectedIndex);
 			Assert.True(TestSupport.Find<Button>(dialog, "buttonByBlock").Enabled);
 			dialog.Close();
-			dialog = new FormDialogColor(94);
+			dialog = new FormDialogColor(DXFspec.COLOR_BYLAYER);
 			Assert.False(TestSupport.Find<Button>(dialog, "buttonByLayer").Enabled);
 			Assert.False(TestSupport.Find<Button>(dialog, "buttonByBlock").Enabled);
+			// The original ByLayer swatch, with no layer colour known, shows as white.
+			TestSupport.Call(dialog, "panelOrigVsNewColor_MouseMove", null, Left(80, 5));
+			Assert.EndsWith("R: 255, G:255, B:255", TestSupport.Find<Label>(dialog, "labelFocusedColor").Text);
 			dialog.Dispose();
 		}
 

@@ -66,8 +66,11 @@ namespace DXFEditor.Controls
 			focusedIndex = -1;
 			focusedX = -1;
 			focusedY = -1;
+			selectedX = -1;
+			selectedY = -1;
 
-			// Setting TableType runs this again, which rebuilds the bitmap and clears the focus.
+			// Setting TableType runs this again, which rebuilds the bitmap and clears the focus
+			// and the selection.
 			switch(tableType)
 			{
 				case ColorTableType.Main:

@@ -15,8 +15,8 @@ namespace DXFEditor.Forms
         /// </summary>
         int originalColorIndex;     //container의 기존 값
         int newColorIndex;          //현재 선택된 값
-        int layerColorIndex;        //DXF파일에 정의된 layer의 color (없으면 -1)
-        int blockColorIndex;        //DXF파일에 정의된 block의 color (없으면 -1)
+        int layerColorIndex;        //DXF파일에 정의된 layer의 color (unknown: white)
+        int blockColorIndex;        //DXF파일에 정의된 block의 color (unknown: white)
 
         #region 생성시 초기 설정 메서드
         /// <summary>
@@ -56,8 +56,10 @@ namespace DXFEditor.Forms
         {
             originalColorIndex = colorIndex;
             newColorIndex = colorIndex;
-            this.layerColorIndex = layerIndex;
-            this.blockColorIndex = blockIndex;
+            // An unknown layer or block colour shows as white, as the two-argument constructor's
+            // block colour does.
+            this.layerColorIndex = layerIndex < 0 ? DXFspec.COLOR_WHITE : layerIndex;
+            this.blockColorIndex = blockIndex < 0 ? DXFspec.COLOR_WHITE : blockIndex;
 
             // This creates the controls, so the cursor and table settings below must follow it.
             // The designer sets colorTableControl.SelectedIndex to 52, and the assignment below
@@ -161,8 +163,11 @@ namespace DXFEditor.Forms
            
             // The new swatch is drawn second, 10 px left and down, so it covers the overlap (x 10
             // to 75, y 10 to 50) of the original swatch.
-            e.Graphics.FillRectangle(new SolidBrush(origColor),new Rectangle(10,0,75,50));
-            e.Graphics.FillRectangle(new SolidBrush(newColor),new Rectangle(0,10,75,50));
+            using (SolidBrush origBrush = new SolidBrush(origColor), newBrush = new SolidBrush(newColor))
+            {
+                e.Graphics.FillRectangle(origBrush,new Rectangle(10,0,75,50));
+                e.Graphics.FillRectangle(newBrush,new Rectangle(0,10,75,50));
+            }
         }
 
         private void panelOrigVsNewColor_MouseMove(object sender, MouseEventArgs e)
@@ -185,7 +190,7 @@ namespace DXFEditor.Forms
         {
            newColorIndex = DXFspec.COLOR_BYLAYER;
            // -1 clears the highlight in both tables, since ByLayer is not a table cell. This
-           // button is enabled only when layerColorIndex is non-negative.
+           // button is enabled only when a layer colour was given.
            colorTableControl.SelectedIndex = -1;
            colorTableControlBasic.SelectedIndex = -1;
            panelOrigVsNewColor.Refresh();
@@ -193,7 +198,7 @@ namespace DXFEditor.Forms
         private void buttonByBlock_Click(object sender, EventArgs e)
         {
             newColorIndex = DXFspec.COLOR_BYBLOCK;
-            // Same as By Layer; this button is enabled only when blockColorIndex is non-negative.
+            // Same as By Layer; this button is enabled only when a block colour was given.
             colorTableControl.SelectedIndex = -1;
             colorTableControlBasic.SelectedIndex = -1;
             panelOrigVsNewColor.Refresh();
