@@ -677,7 +677,8 @@ namespace DXFEditor
 			float scaleRatio = scaleRight / scaleLeft;
 			float displayZoom = 1000 / 25.4f;
 			printArea.Zoom = displayZoom * 100 / scaleRatio;
-			string text = textBoxHeader.Text;
+			// Braces in the header's own text are doubled, so String.Format prints them as they are.
+			string text = textBoxHeader.Text.Replace( "{", "{{" ).Replace( "}", "}}" );
 			// The localized "%Scale%" placeholder becomes a format slot, so a scale of 1:2 prints
 			// as "1:2" in the header.
 			text = text.Replace( String.Format( "%{0}%", Settings.GetString( "Scale" ) ), "{0}" );
@@ -767,7 +768,7 @@ namespace DXFEditor
 			// fitX and fitY are the zoom values that fill the free width and height. The smaller
 			// one keeps the whole extent on the page.
 			float fitX = (printableArea.Width - (marginX / 25.4f * 100)) / printBounds.Width;
-			float fitY = (printableArea.Height - headerHeight - headerMarginY - (marginY / 25.4f * 100)) / printBounds.Height;
+			float fitY = (printableArea.Height - headerHeight - (headerMarginY / 25.4f * 100) - (marginY / 25.4f * 100)) / printBounds.Height;
 			float fitPercentage = Math.Min( fitX, fitY );
 
 			// This is the inverse of updatePrintArea: with scaleLeft at 1, Zoom = 3937 /
@@ -791,7 +792,7 @@ namespace DXFEditor
 			// Half the spare space becomes the margin, converted back from hundredths of an inch
 			// to mm for the text boxes.
 			marginX = marginX / 100 * 25.4f;
-			marginY = ( printableArea.Height - headerHeight - headerMarginY - printBounds.Height * printArea.Zoom ) / 2;
+			marginY = ( printableArea.Height - headerHeight - ( headerMarginY / 25.4f * 100 ) - printBounds.Height * printArea.Zoom ) / 2;
 			marginY = marginY / 100 * 25.4f;
 
 			updateMarginTextBoxes();

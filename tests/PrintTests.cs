@@ -119,6 +119,42 @@ namespace DXFEditor.Tests
 			Assert.Equal(page.Top + page.Height / 2, onPage.Top + onPage.Height / 2, 0.5);
 		}
 
+		/// <summary>
+		/// Turns the header on with its Y margin in mm, as typed.
+		/// </summary>
+		private static void HeaderMarginY(FormPrintOptions form, string mm)
+		{
+			TestSupport.Find<CheckBox>(form, "checkBoxHeader").Checked = true;
+			TextBox box = TestSupport.Find<TextBox>(form, "textBoxHeaderMarginY");
+			box.Text = mm;
+			TestSupport.Call(box, "OnKeyUp", new KeyEventArgs(Keys.D0));
+		}
+
+		[Fact]
+		public void FittedOrCentredDrawingKeepsClearOfTheHeaderAndItsMargin()
+		{
+			TestSupport.Init();
+			// 200 mm under the header leave less height than the width needs: the fitted drawing
+			// fills the height between the header's margin and the bottom.
+			PrintArea area = Layout(LineDrawing(), new PrintDocument(), form => HeaderMarginY(form, "200"));
+			RectangleF onPage = area.ModelToView(area.PrintBounds);
+			Assert.Equal(200 / 25.4 * 100, area.HeaderMarginY, 0.5);
+			Assert.Equal(area.PrintableArea.Top + area.HeaderHeight + area.HeaderMarginY, onPage.Top, 0.5);
+
+			// At 1:1000 and centred, the space under the header's margin is split evenly.
+			area = Layout(LineDrawing(), new PrintDocument(), form =>
+			{
+				TestSupport.Find<CheckBox>(form, "checkBoxFit").Checked = false;
+				TextBox right = TestSupport.Find<TextBox>(form, "textBoxScaleRight");
+				right.Text = "1000";
+				TestSupport.Call(right, "OnKeyUp", new KeyEventArgs(Keys.D0));
+				TestSupport.Find<CheckBox>(form, "checkBoxCenterDrawing").Checked = true;
+				HeaderMarginY(form, "100");
+			});
+			onPage = area.ModelToView(area.PrintBounds);
+			Assert.Equal(area.PrintableArea.Bottom - onPage.Bottom, onPage.Top - (area.PrintableArea.Top + area.HeaderHeight + area.HeaderMarginY), 0.5);
+		}
+
 		[Fact]
 		public void ChosenScaleSetsTheZoomAndFillsTheHeader()
 		{
@@ -128,12 +164,12 @@ namespace DXFEditor.Tests
 				TestSupport.Find<CheckBox>(form, "checkBoxFit").Checked = false;
 				ComboBox scale = TestSupport.Find<ComboBox>(form, "comboBoxScale");
 				scale.SelectedIndex = scale.FindStringExact("1:100");
+				TestSupport.Find<TextBox>(form, "textBoxHeader").Text = "{Plan} %" + Settings.GetString("Scale") + "%";
 			});
 
 			// 1:100 prints 1 unit of the drawing as 10 mm, 39.37 hundredths of an inch.
 			Assert.Equal(1000 / 25.4, area.Zoom, 0.01);
-			Assert.EndsWith(" 1:100", area.HeaderText);
-			Assert.DoesNotContain("%", area.HeaderText);
+			Assert.Equal("{Plan} 1:100", area.HeaderText);
 		}
 
 		[Fact]
