@@ -229,7 +229,9 @@ namespace DXFEditor
 				Rectangle r = new Rectangle(e.Bounds.X + (e.Bounds.Width - s.Width) / 2, 
 			                         e.Bounds.Y + (e.Bounds.Height - s.Height) / 2, s.Width, s.Height);
 			
-				e.Graphics.FillRectangle(new SolidBrush(color), r);
+				SolidBrush brush = new SolidBrush(color);
+				e.Graphics.FillRectangle(brush, r);
+				brush.Dispose();
 				e.Graphics.DrawRectangle(Pens.Black, r);
 			}
 		}

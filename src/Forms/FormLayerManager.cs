@@ -353,6 +353,7 @@ namespace DXFEditor.Forms
         ListViewItemLayer item = new ListViewItemLayer(formName.Value, drawing);
         listViewLayers.Items.Add(item);
       }
+      formName.Dispose();
     }
 
     /// <summary>

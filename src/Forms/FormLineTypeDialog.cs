@@ -113,6 +113,7 @@ namespace DXFEditor.Forms
 			{
 				e.Graphics.DrawString(e.Item.Text,this.Font,Brushes.Black,bounds,sf);
 			}
+			sf.Dispose();
 		}
 
 		private void listViewLineTypes_DrawColumnHeader(object sender, System.Windows.Forms.DrawListViewColumnHeaderEventArgs e)
@@ -171,6 +172,7 @@ namespace DXFEditor.Forms
 				{
 					e.Graphics.DrawString(e.SubItem.Text,this.Font,System.Drawing.Brushes.Black,e.Bounds,sf2);
 				}
+				sf2.Dispose();
 			}
 		}
 
