@@ -38,9 +38,11 @@ namespace DXFEditor.Entities
 			entityName = "EntityArc";
 			startAngle = sa;
 			// The stored form is a start angle plus a sweep, so the end angle given here becomes a
-			// difference. Example: sa 30, ea 120 gives sweep 90. An end below the start gives a
-			// negative sweep, which is stored as it is.
+			// difference. Example: sa 30, ea 120 gives sweep 90. An end below the start, as in an
+			// arc crossing zero, is wrapped into 0 to 360: sa 350, ea 10 gives sweep 20.
 			sweepAngle = ea - sa;
+			if(sweepAngle < 0)
+				sweepAngle = 360.0f + sweepAngle;
 		}
 
 		protected override void FillPropertyTable(bool onlyBasic)
@@ -397,8 +399,10 @@ namespace DXFEditor.Entities
 				string val = node["endAngle"].InnerText;
 				float endAngle = Utils.ParseFloat(val);
 				// This uses the startAngle loaded just above, or the current value when that
-				// element is missing.
+				// element is missing. An end below the start is wrapped into 0 to 360.
 				this.sweepAngle = endAngle - startAngle;
+				if(sweepAngle < 0)
+					sweepAngle = 360.0f + sweepAngle;
 			}
 		}
 

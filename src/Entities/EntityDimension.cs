@@ -853,9 +853,12 @@ namespace DXFEditor.Entities
 		{
 			get
 			{
-				// This is the straight distance between the two measured points, not only the span
-				// along the dimension axis.
-				return Utils.GetDistance( point, secondPoint );
+				// This is the span along the dimension axis, as the dimension line is drawn: the X
+				// distance for Horizontal and the Y distance for Vertical.
+				if( orientation == DimOrientation.Horizontal )
+					return Math.Abs( secondPoint.X - point.X );
+				else
+					return Math.Abs( secondPoint.Y - point.Y );
 			}
 		}
 

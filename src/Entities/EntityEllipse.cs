@@ -81,9 +81,9 @@ namespace DXFEditor.Entities
 				// and 5 it shows 47.124.
 				propertyTable[Settings.GetString( "Perimeter" )] = ((float)(Math.PI*(majorDist + minorDist))).ToString( "f3" );
 				propertyTable[Settings.GetString( "Area" )] = ((float)(Math.PI*majorDist*minorDist)).ToString( "f3" );
-				// This radius is half the centre-to-endpoint distance, so it is half of the
-				// majorDist used for perimeter and area.
-				float r = Utils.GetDistance( endPoint, point )/2;
+				// The centre-to-endpoint distance is the major radius, the majorDist used for
+				// perimeter and area.
+				float r = Utils.GetDistance( endPoint, point );
 				propertyTable[Settings.GetString( "MajorRadius" )] = r.ToString( "f3" );
 				propertyTable[Settings.GetString( "MinorRadius" )] = (r/ratio).ToString( "f3" );
 			}

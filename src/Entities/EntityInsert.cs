@@ -28,16 +28,18 @@ namespace DXFEditor.Entities
 		{
 			entityName = "EntityInsert";
             this.block = null;
-            // The default constructor sets both scales to 0, so the path transform collapses to
-            // nothing until a load sets them.
-            this.scaleX = 0;
-            this.scaleY = 0;
+            // Both scales start at 1, so an insert loaded without scale elements keeps the
+            // block's size.
+            this.scaleX = 1;
+            this.scaleY = 1;
             this.rotationAngle = 0;
 		}
 
 		public EntityInsert(PointF p) : base(p)
 		{
 			this.entityName = "EntityInsert";
+			this.scaleX = 1;
+			this.scaleY = 1;
 		}
         #endregion
 
@@ -143,8 +145,8 @@ namespace DXFEditor.Entities
             {
                 this.blockName = node["blockName"].InnerText;
             }
-            // Missing elements keep their current values, which are 0 from the default
-            // constructor.
+            // Missing elements keep their current values, which are 1 for the scales and 0 for
+            // the rotation from the default constructor.
             if (node["scaleX"] != null)
             {
                 string val = node["scaleX"].InnerText;

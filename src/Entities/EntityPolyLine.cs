@@ -358,7 +358,8 @@ namespace DXFEditor.Entities
 		}
 
 		/// <summary>
-		/// Inserts new end point and finishes inserting of the entity
+		/// Finishes inserting of the entity; a rectangle takes the point as its second corner,
+		/// while the tools add the points of other polylines themselves
 		/// </summary>
 		/// <param name="close">Flags whether polyline should be alsoe closed</param>
 		/// <param name="snapPointCaptured">Flags whether point is snapped</param>
@@ -386,6 +387,8 @@ namespace DXFEditor.Entities
 				points[2] = new PointF(right, bottom);
 				points[3] = new PointF(left, bottom);
 			}
+			// A polyline closed before, as by the polyline tool's right click, stays closed.
+			if (close) closed = true;
 
 			FillPropertyTable(false);
 			EditingFinished();

@@ -388,8 +388,9 @@ namespace DXFEditor.Entities
 			if (rotationAngle != 0)
 			{
 				Matrix rotate = new Matrix();
-				// Rotation here is around point even when the origin is secondPoint.
-				rotate.RotateAt(360 -rotationAngle, this.point);
+				// Rotation is around the origin, as in Draw, so the rectangle is mirrored about
+				// the point it turns around.
+				rotate.RotateAt(360 -rotationAngle, origin);
 				entityPath.Transform(rotate);
 			}
 			RectangleF rect = entityPath.GetBounds();
