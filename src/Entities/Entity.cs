@@ -354,9 +354,11 @@ namespace DXFEditor.Entities
 				rectangle = GetHandleRectangle(i, view);
 				if ((state == EntityState.Edited) && (i == editedHandleNumber))
 				{
-					// The edited grip is filled red with a brush created per call and never
-					// disposed.
-					backBuffer.FillRectangle (new SolidBrush(System.Drawing.Color.Red), rectangle);
+					// The edited grip is filled red.
+					using (SolidBrush brushRed = new SolidBrush(System.Drawing.Color.Red))
+					{
+						backBuffer.FillRectangle (brushRed, rectangle);
+					}
 				}
 				else
 				{

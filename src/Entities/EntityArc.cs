@@ -215,6 +215,8 @@ namespace DXFEditor.Entities
 					graphics.DrawArc(drawPen, view.ModelToView(new RectangleF(new PointF(point.X - newRadius, point.Y - newRadius), new SizeF(2*newRadius, 2*newRadius))), 360.0f - (startAngle + sweepAngle), sweepAngle);
 					graphics.DrawLine(Settings.EditLinePen, center.X, center.Y, handlePos.X, handlePos.Y);
 				}
+				p.Dispose();
+				editPen.Dispose();
 			} // if Edited && ToolPointer
 
 			return true;

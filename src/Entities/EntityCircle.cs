@@ -300,7 +300,9 @@ namespace DXFEditor.Entities
 			RectangleF rect2 = new RectangleF(rectangle.X * scale, rectangle.Y * scale, rectangle.Width * scale, rectangle.Height * scale);
 			// When contained is false, a rectangle touching the filled disc counts as
 			// intersecting, not only the outline.
-			return Utils.RegionIsVisible(path1, rect2);
+			bool visible = Utils.RegionIsVisible(path1, rect2);
+			path1.Dispose();
+			return visible;
 		}
 		/// <summary>
 		/// Gets a snap point on the circle to another point.

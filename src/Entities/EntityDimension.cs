@@ -373,6 +373,7 @@ namespace DXFEditor.Entities
 					// matching the drawn text.
 					m.RotateAt( 270, textPoint );
 					textPath.Transform( m );
+					m.Dispose();
 				}
 				else
 					graphics.DrawString( Text, font, textBrush, textPoint, format, 0 );
@@ -385,6 +386,10 @@ namespace DXFEditor.Entities
 				{
 					path.AddRectangle( rect );
 				}
+				textPath.Dispose();
+				textBrush.Dispose();
+				format.Dispose();
+				font.Dispose();
 			}
 		}
 
@@ -462,9 +467,14 @@ namespace DXFEditor.Entities
 					Matrix m = new Matrix();
 					m.RotateAt( 270, textPoint );
 					textPath.Transform( m );
+					m.Dispose();
 				}
 
 				printArea.PrintDC.FillPath( textBrush, textPath );
+				textPath.Dispose();
+				textBrush.Dispose();
+				format.Dispose();
+				font.Dispose();
 			}
 		}
 
@@ -618,8 +628,9 @@ namespace DXFEditor.Entities
 		{
 			// A point counts as a hit within a 5-pixel-wide band around any outline, or anywhere
 			// inside a filled region such as the text rectangle.
-			return	path.IsOutlineVisible( point, new Pen(System.Drawing.Color.White, 5) ) ||
-					path.IsVisible( point );
+			using( Pen pen = new Pen(System.Drawing.Color.White, 5) )
+				return	path.IsOutlineVisible( point, pen ) ||
+						path.IsVisible( point );
 		}
 
 		public override bool IntersectsWith( RectangleF rectangle, bool contained )

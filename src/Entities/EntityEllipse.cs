@@ -286,7 +286,8 @@ namespace DXFEditor.Entities
 		}
 
 		protected override bool PathHitTest(GraphicsPath path, Point point)
-		{	return path.IsOutlineVisible(point, new Pen(System.Drawing.Color.White, 5));
+		{	using( Pen pen = new Pen(System.Drawing.Color.White, 5) )
+				return path.IsOutlineVisible(point, pen);
 		}
 
 		public override bool IntersectsWith(RectangleF rectangle, bool contained)
@@ -303,9 +304,12 @@ namespace DXFEditor.Entities
 			Matrix matrix = new Matrix();
 			matrix.RotateAt( angle, new PointF( point.X*1000, point.Y*1000 ) );
 			path.Transform( matrix );
+			matrix.Dispose();
 			RectangleF r = new RectangleF( rectangle.X * 1000, rectangle.Y * 1000, rectangle.Width * 1000,
 				rectangle.Height * 1000 );
-			return Utils.RegionIsVisible( path, r );
+			bool visible = Utils.RegionIsVisible( path, r );
+			path.Dispose();
+			return visible;
 		}
 
 		public override bool GetSnapPoint(PointF p, float maxDistance, out PointF snapPoint, out SnapPointType type)

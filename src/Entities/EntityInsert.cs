@@ -117,6 +117,7 @@ namespace DXFEditor.Entities
             rotationMatrix.Scale(scaleX, scaleY);
             rotationMatrix.Translate(-point.X, -point.Y);
             entityPath.Transform(rotationMatrix);
+            rotationMatrix.Dispose();
 		}
 
         #endregion

@@ -248,6 +248,8 @@ namespace DXFEditor.Entities
 			insertPath.Transform(matrix);
 
 			graphics.DrawPath(pen, insertPath);
+			matrix.Dispose();
+			insertPath.Dispose();
 
 			return true;
 		}

@@ -34,10 +34,11 @@ namespace DXFEditor.Entities
 			{
 				lastDrawnOrigin = view.Origin;
 			}
-			// This pen is a clone that is not disposed here.
+			// This pen is a clone of the cached one, so it is disposed here.
 			System.Drawing.Pen pen = GetDrawPen(view.CurrentDrawing);
 			Point p = view.ModelToView(point);
 			graphics.DrawLine(pen, p, p);
+			pen.Dispose();
 			return true;
 		}
 		

@@ -198,7 +198,10 @@ namespace DXFEditor.Entities
 					rotate.Reset();
 					rotate.Translate(editHandle.X - origHandle.X, editHandle.Y - origHandle.Y);
 					path.Transform(rotate);
-					graphics.DrawPath(new Pen(new SolidBrush(this.DrawColor)), path);
+					using (Pen editPen = new Pen(this.DrawColor))
+					{
+						graphics.DrawPath(editPen, path);
+					}
 					// The y difference is negated because view y grows downward while model y
 					// grows upward.
 					this.originToHandle = new SizeF(
@@ -211,6 +214,10 @@ namespace DXFEditor.Entities
 				// which makes hit testing by area cheap.
 				path.Reset();
 				path.AddRectangle(rect);
+				rotate.Dispose();
+				strFormat.Dispose();
+				brush.Dispose();
+				font.Dispose();
 			}
 			if (Settings.TestMode) graphics.DrawRectangle(Pens.Blue, view.ModelToView(GetBoundingRectangle()));
 			return true;
@@ -240,6 +247,10 @@ namespace DXFEditor.Entities
 				rotate.RotateAt(360 - rotationAngle, origin);
 				path.Transform(rotate);
 				printArea.PrintDC.FillPath(brush, path);
+				rotate.Dispose();
+				strFormat.Dispose();
+				path.Dispose();
+				brush.Dispose();
 			}
 		}
 
