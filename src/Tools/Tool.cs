@@ -229,7 +229,7 @@ namespace DXFEditor.Tools
 			{
 				// Let's see if the magnify window is active and if it is zoom it.
 				ViewArea magnifyWindow = viewArea.CurrentDrawing.GetAttachedView(ViewAreaType.MagnifyWindow);
-				if (magnifyWindow.ActiveTool != null)
+				if (magnifyWindow != null && magnifyWindow.ActiveTool != null)
 				{
 					magnifyWindow.SetZoomLevel(e.Delta);
 					magnifyWindow.DoPainting();

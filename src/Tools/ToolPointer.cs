@@ -535,6 +535,7 @@ namespace DXFEditor.Tools
 				editedEntity.State = EntityState.Normal;
 				editedEntity = null;
 				pointerMode = PointerMode.None;
+				snapActive = false;
 				viewArea.Cursor = Settings.Cursors.CrossPointer;
 				viewArea.DoPainting();
 			}
