@@ -184,6 +184,10 @@ namespace DXFEditor.Tools
 				copyRectangle = new Rectangle(c.X - s - 1, c.Y - s - 1,
 				                              Settings.snapRectWidth + 2, Settings.snapRectWidth + 2);
 	
+				// A repaint skips the copy back that disposes the old background, so it is let go
+				// here; disposing it a second time does no harm.
+				if (snapPointBackground != null)
+					snapPointBackground.Dispose();
 				snapPointBackground = view.BackBuffer.GetClipBitmap(copyRectangle);					
 			}
 			
@@ -205,6 +209,7 @@ namespace DXFEditor.Tools
 			else if (type == SnapPointType.Center)
 				view.BackBuffer.DrawEllipse(p2, new Rectangle(c.X - s + 2, c.Y - s + 2,
 				                                              Settings.snapRectWidth - 3, Settings.snapRectWidth - 3));
+			p2.Dispose();
 		}
 		
 		public virtual void OnMouseUp(MouseEventArgs e)
@@ -470,6 +475,7 @@ namespace DXFEditor.Tools
 						// move so earlier previews do not smear.
 						viewArea.BackBuffer.StoreView(viewArea.BackColor);							
 					}
+					formTextRef.Dispose();
 				}
 			}
 		}

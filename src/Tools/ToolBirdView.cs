@@ -53,9 +53,14 @@ namespace DXFEditor.Tools
         graphics.FillRectangle(s,this.zoomWindow);
         graphics.DrawRectangle(p,this.zoomWindow);
         graphics.Flush();
+        graphics.Dispose();
+        p.Dispose();
+        b.Dispose();
+        s.Dispose();
         Graphics g=this.viewArea.CreateGraphics();
         g.DrawImage(viewBitmap,0,0);            
         g.Dispose();
+        viewBitmap.Dispose();
       }      
     }
 

@@ -31,6 +31,7 @@ namespace DXFEditor.Tools
       this.viewArea.BackBuffer.DrawLine(pen,new Point(center.X-16,center.Y),new Point(center.X+16,center.Y));
       this.viewArea.BackBuffer.DrawLine(pen,new Point(center.X,center.Y-16),new Point(center.X,center.Y+16));
       this.viewArea.BackBuffer.DrawRectangle(pen,new Rectangle(center.X-3,center.Y-3,6,6));
+      pen.Dispose();
     }
 
     public override void OnMouseDown(MouseEventArgs e)

@@ -272,6 +272,7 @@ namespace DXFEditor.Tools
 						// The rectangle is drawn one pixel inside the window; it is dashed when
 						// the drag runs leftward, which marks crossing selection.
 						viewArea.BackBuffer.DrawRectangle(pen, new Rectangle(selectWindowRect.Left + 1, selectWindowRect.Top + 1, selectWindowRect.Width - 2, selectWindowRect.Height - 2));
+						pen.Dispose();
 						viewArea.PaintBackBuffer();
 					}
 				}

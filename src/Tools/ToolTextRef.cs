@@ -126,6 +126,7 @@ namespace DXFEditor.Tools
 						// before redrawing.
 						viewArea.BackBuffer.StoreView( viewArea.BackColor );
 					}
+					form.Dispose();
 				}
 			}
 		}

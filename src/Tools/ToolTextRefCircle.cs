@@ -138,6 +138,7 @@ namespace DXFEditor.Tools
             // Saves the current picture so Draw can restore it under each preview frame.
             viewArea.BackBuffer.StoreView(viewArea.BackColor);
           }
+          formMask.Dispose();
         }
       }
     }

@@ -81,6 +81,9 @@ namespace DXFEditor.Tools
           // area. With W=60 the fill is 52 wide.
           this.viewArea.BackBuffer.FillRectangle(s,new Rectangle(this.zoomWindowRect.Left+5,this.zoomWindowRect.Top+5,this.zoomWindowRect.Width-8,this.zoomWindowRect.Height-8));
           this.viewArea.BackBuffer.DrawRectangle(p,new Rectangle(this.zoomWindowRect.Left+3,this.zoomWindowRect.Top+3,this.zoomWindowRect.Width-6,this.zoomWindowRect.Height-6));
+          p.Dispose();
+          b.Dispose();
+          s.Dispose();
           this.viewArea.PaintBackBuffer();
         }                   
       }
