@@ -512,9 +512,10 @@ namespace DXFEditor
 		/// </summary>
 		public static void LoadEntityList(XmlNode node, object parent, LineTypeList lineTypeList, BlockList blockList, XpProgressBar progressBar)
 		{
-			Entity ent = null;
 			foreach(XmlNode child in node)
 			{
+				// A child that matches no case, such as a comment, leaves ent null and is skipped.
+				Entity ent = null;
 				switch (child.Name)
 				{
 					case "EntityPolyLine":

@@ -319,5 +319,17 @@ namespace DXFEditor.Tests
 		}
 
 		#endregion
+
+		[Fact]
+		public void CommentAmongTheEntitiesOfAnOpenedFileAddsNoEntity()
+		{
+			InsertLine(40, 40, 140, 40);
+			string file = SaveAs();
+			File.WriteAllText(file, File.ReadAllText(file).Replace("</EntityLine>", "</EntityLine><!-- checked -->"));
+
+			TestSupport.Call(editor, "openFile", file);
+
+			Assert.Equal(1, TestSupport.Field<EntityList>(Drawing.ActiveLayer, "entityList").Count);
+		}
 	}
 }
