@@ -22,6 +22,9 @@ namespace DXFEditor
 
         public void AddEntity(Entity entity)
         {
+            // An entity placed when its insertion finished is not added again with its layer.
+            if (entityList.ContainsEntity(entity))
+                return;
             entityList.Add(entity);
             entity.IncreaseSectors();
         }
@@ -193,8 +196,13 @@ namespace DXFEditor
             }
         }
 
+        /// <summary>
+        /// Takes the entity out of every sector, then places it again by its current bounds.
+        /// </summary>
         public void RelocateEntity(Entity entity)
         {
+            foreach (Sector sector in sectorMap)
+                sector.Entities.Entities.Remove(entity);
             PlaceEntity(entity);
         }
 
