@@ -582,9 +582,9 @@ namespace DXFEditor
             {
 
                 // The scroll range is the drawing's width in model units. The value is origin x
-                // clamped to [0, Maximum].
+                // less the drawing's left edge, clamped to [0, Maximum].
                 this.horizontalScroll.Maximum = (int)this.drawing.Bounds.Width;
-                hValue = (int)originX;
+                hValue = (int)(originX - drawing.Bounds.Left);
                 if (hValue < 0)
                     hValue = 0;
                 if (hValue > this.horizontalScroll.Maximum)
@@ -601,7 +601,7 @@ namespace DXFEditor
                 verticalScroll.Maximum = (int)drawing.Bounds.Height;
                 // Inverted because the scroll bar grows downwards while originY grows upwards;
                 // ScrollVertical applies the same inversion.
-                vValue = (int)(verticalScroll.Maximum - originY);
+                vValue = (int)(verticalScroll.Maximum - (originY - drawing.Bounds.Top));
                 if (vValue < 0)
                     vValue = 0;
                 if (vValue > verticalScroll.Maximum)
@@ -613,13 +613,13 @@ namespace DXFEditor
         }
         public void ScrollHorizontal(float h_s, ScrollEventType type)
         {
-            this.originX = h_s;
+            this.originX = drawing.Bounds.Left + h_s;
             this.DoPainting();
             this.drawing.RefreshBirdView();
         }
         public void ScrollVertical(float v_s, ScrollEventType type)
         {
-            this.originY = verticalScroll.Maximum - v_s;
+            this.originY = drawing.Bounds.Top + verticalScroll.Maximum - v_s;
             this.DoPainting();
             this.drawing.RefreshBirdView();
         }
