@@ -200,6 +200,8 @@ namespace DXFEditor
 				g.Clear(backColor);
 				g.DrawImage(backBuffer, 0, 0, new Rectangle(offset.Width, offset.Height, viewSize.Width, viewSize.Height), GraphicsUnit.Pixel);
 				paintDC.DrawImage(newBitmap, 0, 0);
+				g.Dispose();
+				newBitmap.Dispose();
 			}
 			else
 			{

@@ -159,7 +159,7 @@ namespace DXFEditor {
 		  System.Drawing.Color.FromArgb(0, 76, 0),
 		  System.Drawing.Color.FromArgb(38, 76, 38),
 		  System.Drawing.Color.FromArgb(0, 255, 63),
-		  System.Drawing.Color.FromArgb(127, 255, 129),
+		  System.Drawing.Color.FromArgb(127, 255, 159),
 		  System.Drawing.Color.FromArgb(0, 204, 51),
 		  System.Drawing.Color.FromArgb(102, 204, 127),
 		  System.Drawing.Color.FromArgb(0, 153, 38),

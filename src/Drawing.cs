@@ -211,14 +211,11 @@ namespace DXFEditor
 
 			foreach (Layer layer in layerList) 
 			{
-				// HitTest runs on hidden layers too, and its out value is overwritten for each
-				// layer. Only a visible layer with a hit ends the search, so the entity returned
-				// matches the distance returned. When nothing hits, entity holds whatever the last
-				// layer set.
-				int dist=layer.HitTest(point, view, out entity);
+				// Hidden layers are not tested, so when nothing hits, entity is null.
+				int dist=layer.Visible ? layer.HitTest(point, view, out entity) : -1;
 				// The first visible layer in list order that has a hit wins; closer entities in
 				// later layers are not compared.
-				if (layer.Visible && dist>-1) 
+				if (dist>-1) 
 				{
 					return(dist);
 				}

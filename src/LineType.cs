@@ -137,6 +137,7 @@ namespace DXFEditor
 					else
 						writer.WriteElementString("element", (-element).ToString());
 				}
+				pen.Dispose();
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();

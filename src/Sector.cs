@@ -57,6 +57,7 @@ namespace DXFEditor
             }
             rectPen.DashStyle = System.Drawing.Drawing2D.DashStyle.DashDotDot;
             view.BackBuffer.DrawRectangle(rectPen, view.ModelToView(boundingRectangle));
+            rectPen.Dispose();
         }
 
         public RectangleF BoundingRectangle

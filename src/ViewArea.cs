@@ -162,6 +162,7 @@ namespace DXFEditor
             Pen pen = new Pen(Color.White, 1);
             pen.DashStyle = System.Drawing.Drawing2D.DashStyle.DashDot;
             backBuffer.DrawRectangle(pen, ModelToView(drawing.Layers[0].SectorMapBounds));
+            pen.Dispose();
 
             Drawn = 0;
             drawing.Draw(this, GetViewRectangle(), optimized);
@@ -174,6 +175,7 @@ namespace DXFEditor
 
             backBuffer.Flush();
             PaintBackBuffer();
+            graphics.Dispose();
             DateTime now = DateTime.Now;
             TimeSpan timeSpan = now - lastPaint;
             if (Type == ViewAreaType.Main)
@@ -482,6 +484,7 @@ namespace DXFEditor
                     // corner.
                     Point splitPoint = this.ModelToView(new PointF(modelSectorRectangle.Left, modelSectorRectangle.Bottom));
                     this.backBuffer.DrawImage(modelBitmap, splitPoint.X, splitPoint.Y, true);
+                    modelBitmap.Dispose();
 
                     now1 = DateTime.Now;
                     timeSpan1 = now1 - begin;
