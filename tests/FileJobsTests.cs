@@ -318,8 +318,6 @@ namespace DXFEditor.Tests
 			Assert.Same(line, found);
 		}
 
-		#endregion
-
 		[Fact]
 		public void CommentAmongTheEntitiesOfAnOpenedFileAddsNoEntity()
 		{
@@ -331,5 +329,7 @@ namespace DXFEditor.Tests
 
 			Assert.Equal(1, TestSupport.Field<EntityList>(Drawing.ActiveLayer, "entityList").Count);
 		}
+
+		#endregion
 	}
 }
