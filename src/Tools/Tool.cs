@@ -75,13 +75,13 @@ namespace DXFEditor.Tools
 				{
 					PointF pModel = magnifyWindow.ViewToModel(magnifyWindow.GetCenter());
 					isSnapPointFound = viewArea.CurrentDrawing.GetSnapPoint(magnifyWindow, pModel, 
-						magnifyWindow.ViewToModel((float)Settings.snapDistance), out p, out snapPointType, out entity);							
+						magnifyWindow.ViewToModel(Settings.snapDistance), out p, out snapPointType, out entity);							
 				}
 				else
 				{		
 					PointF pModel = viewArea.ViewToModel(new Point(e.X, e.Y));
 					isSnapPointFound = viewArea.CurrentDrawing.GetSnapPoint(viewArea, pModel, 
-						viewArea.ViewToModel((float)Settings.snapDistance), out p, out snapPointType, out entity);						
+						viewArea.ViewToModel(Settings.snapDistance), out p, out snapPointType, out entity);						
 				}
 								
 				if (isSnapPointFound)

@@ -48,8 +48,8 @@ namespace DXFEditor.Tools
       PointF pointModelTopLeft=this.viewArea.ViewToModel(pointTopLeft);
       // The half sizes are converted at the magnifying view's zoom. Subtracting them leaves the
       // point hw,hh pixels from the new origin.
-      float tlx=this.viewAreaMagnify.ViewToModel((float)hw);
-      float tly=this.viewAreaMagnify.ViewToModel((float)hh);
+      float tlx=this.viewAreaMagnify.ViewToModel(hw);
+      float tly=this.viewAreaMagnify.ViewToModel(hh);
       float newOriginX=pointModelTopLeft.X-tlx;
       float newOriginY=pointModelTopLeft.Y-tly;
       

@@ -235,7 +235,7 @@ namespace DXFEditor.Tools
 						// Deltas are in screen pixels and are converted to model units. Y is
 						// negated because screen Y grows downward while model Y grows upward; a
 						// drag of (+10, +4) pixels moves the entities right and down.
-						entity.Move(viewArea.ViewToModel((float)difX), viewArea.ViewToModel((float)(-difY)));
+						entity.Move(viewArea.ViewToModel(difX), viewArea.ViewToModel(-difY));
 						// The layer is told after every step, since its lookup of entities depends
 						// on where they now are.
 						layer.Relocate(entity);
