@@ -191,25 +191,25 @@ namespace DXFEditor.Tools
 				snapPointBackground = view.BackBuffer.GetClipBitmap(copyRectangle);					
 			}
 			
-			Pen p2 = new Pen(Settings.snapRectColor, 2.0f);
+			Pen pen = new Pen(Settings.snapRectColor, 2.0f);
 				
 			if (type == SnapPointType.Endpoint)
-				view.BackBuffer.DrawRectangle(p2, new Rectangle(c.X - s, c.Y - s,
+				view.BackBuffer.DrawRectangle(pen, new Rectangle(c.X - s, c.Y - s,
 				                                        Settings.snapRectWidth, Settings.snapRectWidth));
 			else if (type == SnapPointType.Midpoint)
 			{
 				Point p1 = new Point(c.X - s, c.Y + s);
-				Point p2ZZZ = new Point(c.X + s, c.Y + s);
+				Point p2 = new Point(c.X + s, c.Y + s);
 				Point p3 = new Point(c.X, c.Y - s);
 					
-				view.BackBuffer.DrawLine(p2, p1, p2ZZZ);
-				view.BackBuffer.DrawLine(p2, p2ZZZ, p3);
-				view.BackBuffer.DrawLine(p2, p3, p1);
+				view.BackBuffer.DrawLine(pen, p1, p2);
+				view.BackBuffer.DrawLine(pen, p2, p3);
+				view.BackBuffer.DrawLine(pen, p3, p1);
 			}
 			else if (type == SnapPointType.Center)
-				view.BackBuffer.DrawEllipse(p2, new Rectangle(c.X - s + 2, c.Y - s + 2,
+				view.BackBuffer.DrawEllipse(pen, new Rectangle(c.X - s + 2, c.Y - s + 2,
 				                                              Settings.snapRectWidth - 3, Settings.snapRectWidth - 3));
-			p2.Dispose();
+			pen.Dispose();
 		}
 		
 		public virtual void OnMouseUp(MouseEventArgs e)
