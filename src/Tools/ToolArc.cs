@@ -36,30 +36,30 @@ namespace DXFEditor.Tools
 		{
             if (e.Button == MouseButtons.Left)
             {
-                PointF Point;
+                PointF point;
                 if (snapPointCaptured)
-                    Point = lastSnapPoint;
+                    point = lastSnapPoint;
                 else
-                    Point = viewArea.ViewToModel(new Point(e.X, e.Y));
+                    point = viewArea.ViewToModel(new Point(e.X, e.Y));
 
                 // The first click only records the center. No entity exists until the start angle
                 // is given.
                 if (state == InsertState.Center)
                 {
-                    centerPoint = Point;
+                    centerPoint = point;
                     state = InsertState.StartAngle;
                     viewArea.BackBuffer.StoreView(viewArea.BackColor);
                 }
                 else if (state == InsertState.StartAngle)
                 {
-                    PointF EndPoi = Point;
-                    float radius = Utils.GetDistance(centerPoint, EndPoi);
+                    PointF endPoint = point;
+                    float radius = Utils.GetDistance(centerPoint, endPoint);
                     // Angle between the +X ray from the center and the clicked point. Acos limits
                     // it to 0..180.
-                    float startAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(centerPoint.X + 1, centerPoint.Y), centerPoint, EndPoi));
+                    float startAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(centerPoint.X + 1, centerPoint.Y), centerPoint, endPoint));
                     // Widens the result to 0..360. For example, a point straight out from the
                     // center with smaller Y gives 90 from Acos and becomes 270.
-                    if (EndPoi.Y < centerPoint.Y)
+                    if (endPoint.Y < centerPoint.Y)
                         startAngle = 360 - startAngle;
                     // Start equals end, so the arc is empty until the end angle is dragged.
                     arc = new EntityArc(centerPoint, radius, startAngle, startAngle);
