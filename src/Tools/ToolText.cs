@@ -35,10 +35,10 @@ namespace DXFEditor.Tools
                         point = this.viewArea.ViewToModel(new Point(e.X, e.Y));
                     // The same point is passed as both alignment points, with left justification.
                     entityText = new EntityText(point, point, formTextEntity.TextValue, DXFspec.Justification.Left, formTextEntity.TextHeight, formTextEntity.RotationAngle);
-                    entityText.Color = (viewArea.CurrentDrawing.CurrentColor);
-                    entityText.Layer = (viewArea.CurrentDrawing.ActiveLayer);
-                    entityText.State = (EntityState.Inserted);
-                    entityText.EditedHandleNumber = (2);
+                    entityText.Color = viewArea.CurrentDrawing.CurrentColor;
+                    entityText.Layer = viewArea.CurrentDrawing.ActiveLayer;
+                    entityText.State = EntityState.Inserted;
+                    entityText.EditedHandleNumber = 2;
                     entityText.EditingFinished();
                     this.AddNewEntity(entityText);
                     // Any left click ends the tool: true if text was added, false if the dialog
