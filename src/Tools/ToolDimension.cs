@@ -69,9 +69,7 @@ namespace DXFEditor.Tools
 
 		public override void OnMouseMove(MouseEventArgs e)
 		{	if( state == InsertState.LineDef )
-			{	PointF p = viewArea.ViewToModel( new Point( e.X, e.Y ) );
-
-				dimension.MoveEditedHandle( p );
+			{	dimension.MoveEditedHandle( viewArea.ViewToModel( new Point( e.X, e.Y ) ) );
 				Draw();
 				viewArea.PaintBackBuffer();
 			}

@@ -76,9 +76,8 @@ namespace DXFEditor.Tools
         else // first click - Text value dialog appear
         {
           FormTextRef formMask = new FormTextRef(viewArea.CurrentDrawing.GetEntitiesContainingPoint(resultPoint));
-          DialogResult result = formMask.ShowDialog();
 
-          if (result == DialogResult.OK)
+          if (formMask.ShowDialog() == DialogResult.OK)
           {
             layerLabels = viewArea.CurrentDrawing.GetLayerByName(
               Settings.GetString("LayerLabels"));
