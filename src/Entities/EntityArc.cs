@@ -143,14 +143,14 @@ namespace DXFEditor.Entities
 					// The angle from the positive X axis comes back in 0 to 180, so points below
 					// the center are mirrored to cover 0 to 360. Example: 90 below the center
 					// becomes 270.
-					alpha = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, this.editedHandlePos));
+					alpha = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, this.editedHandlePos));
 					if(this.editedHandlePos.Y < point.Y)
 						alpha = 360.0f - alpha; // correct alpha
 					// calculate sweepAngle depending on the clockwise direction of the creation
 					float sweep;
 					// During insertion the preview runs from the cursor angle back to the fixed
 					// start angle, matching the sweep that FinishInserting stores.
-					sweep = (float)Utils.GetClockwiseAngleDistance(alpha, startAngle);
+					sweep = Utils.GetClockwiseAngleDistance(alpha, startAngle);
 					// draw the arc
 					graphics.DrawArc(drawPen, transformedCircle, 360.0f - alpha, sweep);
 					graphics.DrawLine(Settings.EditLinePen, view.ModelToView(point), view.ModelToView(this.editedHandlePos));
@@ -180,11 +180,11 @@ namespace DXFEditor.Entities
 						owningAngle = owningAngle + 360.0f;
 
 					// set new startAngle
-					float newStartAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
+					float newStartAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
 					if(editedHandlePos.Y < point.Y)
 						newStartAngle = 360 - newStartAngle;
 					// calculate new sweep angle
-					float newSweepAngle = (float)Utils.GetClockwiseAngleDistance(360.0f - owningAngle, newStartAngle);
+					float newSweepAngle = Utils.GetClockwiseAngleDistance(360.0f - owningAngle, newStartAngle);
 					Console.WriteLine("DrawStart: " + owningAngle + ", NewAngle: " + newStartAngle + ", Sweep: " + newSweepAngle);
 					// draw the arc
 					graphics.DrawArc(p, transformedCircle, owningAngle, newSweepAngle); // do not multiply with 360, because sweepAngle is angle!!!
@@ -196,11 +196,11 @@ namespace DXFEditor.Entities
 					// draw the edit arc
 					graphics.DrawArc(editPen, transformedCircle, 360.0f - (startAngle + sweepAngle), sweepAngle);
 					// set new endAngle
-					float newEndAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
+					float newEndAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
 					if(editedHandlePos.Y < point.Y)
 						newEndAngle = 360 - newEndAngle;
 					// calculate new sweep angle
-					float newSweepAngle = (float)Utils.GetClockwiseAngleDistance(newEndAngle, startAngle);
+					float newSweepAngle = Utils.GetClockwiseAngleDistance(newEndAngle, startAngle);
 					Console.WriteLine("startAnel: " + startAngle + ", NewAngle: " + newEndAngle + ", Sweep: " + newSweepAngle);
 					// draw the arc
 					graphics.DrawArc(p, transformedCircle, 360.0f - newEndAngle, newSweepAngle);
@@ -269,7 +269,7 @@ namespace DXFEditor.Entities
 				endPoint = this.editedHandlePos;
 
 			float alpha;
-			alpha = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
+			alpha = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
 			if(endPoint.Y < point.Y)
 				alpha = 360.0f - alpha; // correct alpha
 			// calculate sweepAngle depending on the clockwise direction of the creation
@@ -302,7 +302,7 @@ namespace DXFEditor.Entities
 			else if(editedHandleNumber == 2) // if handle2 was moved, update the EntityArc's start angle
 			{
 				// set new refference line angle
-				float newStartAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
+				float newStartAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
 				if(endPoint.Y < point.Y)
 					newStartAngle = 360 - newStartAngle;
 				
@@ -319,7 +319,7 @@ namespace DXFEditor.Entities
 			else if(editedHandleNumber == 3) // if handle3 ist selcted
 			{
 				// calculate new sweep angle
-				float newEndAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
+				float newEndAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
 				if(endPoint.Y < point.Y)
 					newEndAngle = 360 - newEndAngle;
 				// The start stays fixed and the sweep is wrapped into 0 to 360.

@@ -205,8 +205,8 @@ namespace DXFEditor.Entities
 					// The y difference is negated because view y grows downward while model y
 					// grows upward.
 					this.originToHandle = new SizeF(
-						view.ViewToModel((float)(origHandle.X - origin.X)),
-						view.ViewToModel((float)(origin.Y - origHandle.Y))
+						view.ViewToModel(origHandle.X - origin.X),
+						view.ViewToModel(origin.Y - origHandle.Y)
 					);
 					graphics.DrawLine(Settings.EditLinePen, origHandle.X, origHandle.Y, editHandle.X, editHandle.Y);
 				}
