@@ -354,8 +354,7 @@ namespace DXFEditor.Entities
 			RectangleF arcRect = this.entityPath.GetBounds();
 			// A 1 by 1 rectangle at the center is added, so the bounds include the center even for
 			// a short arc far from it.
-			RectangleF pointRect = RectangleF.Union(arcRect, new RectangleF(this.point, new SizeF(1, 1))); // the center must also be counted...
-			return pointRect;
+			return RectangleF.Union(arcRect, new RectangleF(this.point, new SizeF(1, 1))); // the center must also be counted...
 		}
 
 		public override bool IntersectsWith(RectangleF rectangle, bool contained)
@@ -393,13 +392,11 @@ namespace DXFEditor.Entities
 			base.LoadDataFromStream(node, lineTypeList);
 			if(node["startAngle"] != null)
 			{
-				string val = node["startAngle"].InnerText;
-				this.startAngle = Utils.ParseFloat(val);
+				this.startAngle = Utils.ParseFloat(node["startAngle"].InnerText);
 			}
 			if(node["endAngle"] != null)
 			{
-				string val = node["endAngle"].InnerText;
-				float endAngle = Utils.ParseFloat(val);
+				float endAngle = Utils.ParseFloat(node["endAngle"].InnerText);
 				// This uses the startAngle loaded just above, or the current value when that
 				// element is missing. An end below the start is wrapped into 0 to 360.
 				this.sweepAngle = endAngle - startAngle;

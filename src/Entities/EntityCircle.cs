@@ -345,8 +345,7 @@ namespace DXFEditor.Entities
 			base.LoadDataFromStream(node, lineTypeList);
 			if (node["radius"] != null)
 			{
-				string rad = node["radius"].InnerText;
-				radius = Utils.ParseFloat(rad);
+				radius = Utils.ParseFloat(node["radius"].InnerText);
 			}
 		}
 		/// <summary>

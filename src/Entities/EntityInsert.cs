@@ -150,18 +150,15 @@ namespace DXFEditor.Entities
             // the rotation from the default constructor.
             if (node["scaleX"] != null)
             {
-                string val = node["scaleX"].InnerText;
-                this.scaleX = Utils.ParseFloat(val);
+                this.scaleX = Utils.ParseFloat(node["scaleX"].InnerText);
             }
             if (node["scaleY"] != null)
             {
-                string val = node["scaleY"].InnerText;
-                this.scaleY = Utils.ParseFloat(val);
+                this.scaleY = Utils.ParseFloat(node["scaleY"].InnerText);
             }
             if (node["rotationAngle"] != null)
             {
-                string val = node["rotationAngle"].InnerText;
-                this.rotationAngle = Utils.ParseFloat(val);
+                this.rotationAngle = Utils.ParseFloat(node["rotationAngle"].InnerText);
             }
         }
         #endregion
