@@ -151,10 +151,10 @@ namespace DXFEditor.Entities
 				{	Vector v = new Vector( endPoint.X - point.X, endPoint.Y - point.Y, 0 );
 					Vector w = v.CrossProduct( new Vector( 0, 0, 1 ) );
 					float minorDist = majorDist/ratio;
-					float newMinorDist = Utils.PointLineDist( editedHandlePos, point, new PointF( point.X + w.X, point.Y + w.Y ) );
+					float newMajorDist = Utils.PointLineDist( editedHandlePos, point, new PointF( point.X + w.X, point.Y + w.Y ) );
 					Point p = view.ModelToView( point );
 					Point q = view.ModelToView( editedHandlePos );
-					DrawEllipse( graphics, null, pen, p, angle, view.ModelToView( newMinorDist ),
+					DrawEllipse( graphics, null, pen, p, angle, view.ModelToView( newMajorDist ),
 						view.ModelToView( minorDist ) );
 					graphics.DrawLine( pen, p.X, p.Y, q.X, q.Y );
 				}
@@ -249,14 +249,14 @@ namespace DXFEditor.Entities
 			{	Vector v = new Vector( endPoint.X - point.X, endPoint.Y - point.Y, 0 );
 				Vector w = v.CrossProduct( new Vector( 0, 0, 1 ) );
 				float minorDist = majorDist/ratio;
-				float newMinorDist = Utils.PointLineDist( p, point,
+				float newMajorDist = Utils.PointLineDist( p, point,
 					new PointF( point.X + w.X, point.Y + w.Y ) );
-				v.Set2DSize( newMinorDist );
+				v.Set2DSize( newMajorDist );
 				endPoint.X = point.X + v.X;
 				endPoint.Y = point.Y + v.Y;
 				// Stretching keeps the minor length and sets a new major length along the same
 				// direction, so ratio is recomputed from both.
-				majorDist = newMinorDist;
+				majorDist = newMajorDist;
 				ratio = majorDist/minorDist;
 			}
 			EditingFinished( isMovingHandle );
