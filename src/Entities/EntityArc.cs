@@ -174,20 +174,20 @@ namespace DXFEditor.Entities
 				{
 					// draw the edit arc
 					graphics.DrawArc(editPen, transformedCircle, 360.0f - (startAngle + sweepAngle), sweepAngle);
-					// set new owning angle
-					float owningAngle = 360.0f - (startAngle + sweepAngle);
-					if(owningAngle < 0)
-						owningAngle = owningAngle + 360.0f;
+					// set new draw start angle
+					float drawStartAngle = 360.0f - (startAngle + sweepAngle);
+					if(drawStartAngle < 0)
+						drawStartAngle = drawStartAngle + 360.0f;
 
 					// set new startAngle
 					float newStartAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
 					if(editedHandlePos.Y < point.Y)
 						newStartAngle = 360 - newStartAngle;
 					// calculate new sweep angle
-					float newSweepAngle = Utils.GetClockwiseAngleDistance(360.0f - owningAngle, newStartAngle);
-					Console.WriteLine("DrawStart: " + owningAngle + ", NewAngle: " + newStartAngle + ", Sweep: " + newSweepAngle);
+					float newSweepAngle = Utils.GetClockwiseAngleDistance(360.0f - drawStartAngle, newStartAngle);
+					Console.WriteLine("DrawStart: " + drawStartAngle + ", NewAngle: " + newStartAngle + ", Sweep: " + newSweepAngle);
 					// draw the arc
-					graphics.DrawArc(p, transformedCircle, owningAngle, newSweepAngle); // do not multiply with 360, because sweepAngle is angle!!!
+					graphics.DrawArc(p, transformedCircle, drawStartAngle, newSweepAngle); // do not multiply with 360, because sweepAngle is angle!!!
 					// draw the edit lines
 					graphics.DrawLine(Settings.EditLinePen, center.X, center.Y, handlePos.X, handlePos.Y);
 				} // editedHandleNumber == 2
@@ -293,11 +293,11 @@ namespace DXFEditor.Entities
 
             // Only a moved center asks the controller for reapplication; angle and radius edits
             // keep the center in place.
-            bool wasReapplicationNecessary = false;
+            bool centerMoved = false;
 			if(editedHandleNumber == 1) // if handle1 was moved, update the EntityArc's point coordinate
 			{
 				point = endPoint;
-                wasReapplicationNecessary = true;
+                centerMoved = true;
 			}
 			else if(editedHandleNumber == 2) // if handle2 was moved, update the EntityArc's start angle
 			{
@@ -309,10 +309,10 @@ namespace DXFEditor.Entities
 				// The end angle is taken before startAngle is overwritten, because the sweep is
 				// then rebuilt from the old end. Example: start 30, sweep 90, new start 60 gives
 				// end 120 and sweep 60.
-				float owningAngle = (startAngle + sweepAngle) % 360.0f;
+				float endAngle = (startAngle + sweepAngle) % 360.0f;
 				this.startAngle = newStartAngle; // save the new value
 				// calculate new sweep angle
-				this.sweepAngle = owningAngle - startAngle;
+				this.sweepAngle = endAngle - startAngle;
 				if(sweepAngle < 0)
 					sweepAngle = 360.0f + sweepAngle;
 			} // if handle2 was moved
@@ -332,7 +332,7 @@ namespace DXFEditor.Entities
 				// calculate new radius
 				this.radius = (float)Math.Sqrt(Math.Pow(endPoint.X - point.X, 2) + Math.Pow(endPoint.Y - point.Y, 2));
 			}
-			this.EditingFinished(wasReapplicationNecessary); // Notify the EntityAreaController that the editing process is finished...
+			this.EditingFinished(centerMoved); // Notify the EntityAreaController that the editing process is finished...
 		}
 
 		/// <summary>
