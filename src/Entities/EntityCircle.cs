@@ -294,14 +294,14 @@ namespace DXFEditor.Entities
 			if (contained && IsContained(rectangle))
 				return true;
 
-			GraphicsPath path1 = new GraphicsPath();
-			path1.AddEllipse(new RectangleF(new PointF((point.X - radius) * scale, (point.Y - radius) * scale),
+			GraphicsPath path = new GraphicsPath();
+			path.AddEllipse(new RectangleF(new PointF((point.X - radius) * scale, (point.Y - radius) * scale),
 				new SizeF(2 * radius * scale, 2 * radius * scale)));
-			RectangleF rect2 = new RectangleF(rectangle.X * scale, rectangle.Y * scale, rectangle.Width * scale, rectangle.Height * scale);
+			RectangleF scaledRectangle = new RectangleF(rectangle.X * scale, rectangle.Y * scale, rectangle.Width * scale, rectangle.Height * scale);
 			// When contained is false, a rectangle touching the filled disc counts as
 			// intersecting, not only the outline.
-			bool visible = Utils.RegionIsVisible(path1, rect2);
-			path1.Dispose();
+			bool visible = Utils.RegionIsVisible(path, scaledRectangle);
+			path.Dispose();
 			return visible;
 		}
 		/// <summary>

@@ -102,11 +102,11 @@ namespace DXFEditor.Entities
 				foreach(Entity entity in block.Entities) // add the bounds of every child entity
 				{
 	                entity.UpdateEntityPath();
-	                RectangleF newedPathRectangle = entity.GetBoundingRectangle();
+	                RectangleF childBounds = entity.GetBoundingRectangle();
 	                // Child bounds are relative to the insertion point, so each is shifted by it
 	                // before being added.
-	                newedPathRectangle.Offset(this.point); // the entity's relative point is contained by the boundingRectangle
-					entityPath.AddRectangle(newedPathRectangle);
+	                childBounds.Offset(this.point); // the entity's relative point is contained by the boundingRectangle
+					entityPath.AddRectangle(childBounds);
 				}
 			}
             // Rotated and scaled about the insertion point, as the children are drawn. Model y

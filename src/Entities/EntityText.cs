@@ -522,9 +522,9 @@ namespace DXFEditor.Entities
 
 		public override EntityData GetEntityData()
 		{
-			EntityTextData d = new EntityTextData();
-			GetEntityData(d);
-			return d;
+			EntityTextData entityData = new EntityTextData();
+			GetEntityData(entityData);
+			return entityData;
 		}
 
 		public override void SetEntityData(EntityData entityData)
