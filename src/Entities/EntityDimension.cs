@@ -308,17 +308,17 @@ namespace DXFEditor.Entities
 			{
 				// The end tags are diagonal ticks of half-length endTagWidth in model units. For
 				// example, a tag at (5, 2) runs from (4.98, 1.98) to (5.02, 2.02).
-				Point p = view.ModelToView(new PointF(p3.X - endTagWidth, p3.Y - endTagWidth));
-				Point p5 = view.ModelToView(new PointF(p3.X + endTagWidth, p3.Y + endTagWidth));
-				graphics.DrawLine( pen, p, p5 );
+				Point tagStart = view.ModelToView(new PointF(p3.X - endTagWidth, p3.Y - endTagWidth));
+				Point tagEnd = view.ModelToView(new PointF(p3.X + endTagWidth, p3.Y + endTagWidth));
+				graphics.DrawLine( pen, tagStart, tagEnd );
 				if( path != null )
-					path.AddLine( p, p5 );
+					path.AddLine( tagStart, tagEnd );
 
-				p = view.ModelToView(new PointF(p4.X - endTagWidth, p4.Y - endTagWidth));
-				p5 = view.ModelToView(new PointF(p4.X + endTagWidth, p4.Y + endTagWidth));
-				graphics.DrawLine( pen, p, p5 );
+				tagStart = view.ModelToView(new PointF(p4.X - endTagWidth, p4.Y - endTagWidth));
+				tagEnd = view.ModelToView(new PointF(p4.X + endTagWidth, p4.Y + endTagWidth));
+				graphics.DrawLine( pen, tagStart, tagEnd );
 				if( path != null )
-					path.AddLine( p, p5 );
+					path.AddLine( tagStart, tagEnd );
 
 				// The text anchor sits at the midpoint of the dimension line, moved by
 				// dimensionTextOffset along Y. The format aligns the text with its bottom at that
@@ -327,17 +327,17 @@ namespace DXFEditor.Entities
 			}
 			else
 			{
-				Point tmp = view.ModelToView(new PointF(p3.X - endTagWidth, p3.Y + endTagWidth));
-				Point tmp2 = view.ModelToView(new PointF(p3.X + endTagWidth, p3.Y - endTagWidth));
-				graphics.DrawLine( pen, tmp, tmp2 );
+				Point tagStart = view.ModelToView(new PointF(p3.X - endTagWidth, p3.Y + endTagWidth));
+				Point tagEnd = view.ModelToView(new PointF(p3.X + endTagWidth, p3.Y - endTagWidth));
+				graphics.DrawLine( pen, tagStart, tagEnd );
 				if( path != null )
-					path.AddLine( tmp, tmp2 );
+					path.AddLine( tagStart, tagEnd );
 
-				tmp = view.ModelToView(new PointF(p4.X - endTagWidth, p4.Y + endTagWidth));
-				tmp2 = view.ModelToView(new PointF(p4.X + endTagWidth, p4.Y - endTagWidth));
-				graphics.DrawLine( pen, tmp, tmp2 );
+				tagStart = view.ModelToView(new PointF(p4.X - endTagWidth, p4.Y + endTagWidth));
+				tagEnd = view.ModelToView(new PointF(p4.X + endTagWidth, p4.Y - endTagWidth));
+				graphics.DrawLine( pen, tagStart, tagEnd );
 				if( path != null )
-					path.AddLine( tmp, tmp2 );
+					path.AddLine( tagStart, tagEnd );
 
 				textPoint = view.ModelToView(new PointF(p3.X - Settings.dimensionTextOffset, p3.Y + (p4.Y - p3.Y) / 2));
 			}
@@ -426,25 +426,25 @@ namespace DXFEditor.Entities
 			
 			if( orientation == DimOrientation.Horizontal )
 			{
-				PointF p = printArea.ModelToView(new PointF(p3.X - endTagWidth, p3.Y - endTagWidth));
-				PointF p5 = printArea.ModelToView(new PointF(p3.X + endTagWidth, p3.Y + endTagWidth));
-				printArea.PrintDC.DrawLine( pen, p, p5 );
+				PointF tagStart = printArea.ModelToView(new PointF(p3.X - endTagWidth, p3.Y - endTagWidth));
+				PointF tagEnd = printArea.ModelToView(new PointF(p3.X + endTagWidth, p3.Y + endTagWidth));
+				printArea.PrintDC.DrawLine( pen, tagStart, tagEnd );
 
-				p = printArea.ModelToView(new PointF(p4.X - endTagWidth, p4.Y - endTagWidth));
-				p5 = printArea.ModelToView(new PointF(p4.X + endTagWidth, p4.Y + endTagWidth));
-				printArea.PrintDC.DrawLine( pen, p, p5 );
+				tagStart = printArea.ModelToView(new PointF(p4.X - endTagWidth, p4.Y - endTagWidth));
+				tagEnd = printArea.ModelToView(new PointF(p4.X + endTagWidth, p4.Y + endTagWidth));
+				printArea.PrintDC.DrawLine( pen, tagStart, tagEnd );
 
 				textPoint = printArea.ModelToView(new PointF(p3.X + (p4.X - p3.X) / 2, p3.Y + Settings.dimensionTextOffset));
 			}
 			else
 			{
-				PointF tmp = printArea.ModelToView(new PointF(p3.X - endTagWidth, p3.Y + endTagWidth));
-				PointF tmp2 = printArea.ModelToView(new PointF(p3.X + endTagWidth, p3.Y - endTagWidth));
-				printArea.PrintDC.DrawLine( pen, tmp, tmp2 );
+				PointF tagStart = printArea.ModelToView(new PointF(p3.X - endTagWidth, p3.Y + endTagWidth));
+				PointF tagEnd = printArea.ModelToView(new PointF(p3.X + endTagWidth, p3.Y - endTagWidth));
+				printArea.PrintDC.DrawLine( pen, tagStart, tagEnd );
 
-				tmp = printArea.ModelToView(new PointF(p4.X - endTagWidth, p4.Y + endTagWidth));
-				tmp2 = printArea.ModelToView(new PointF(p4.X + endTagWidth, p4.Y - endTagWidth));
-				printArea.PrintDC.DrawLine( pen, tmp, tmp2 );
+				tagStart = printArea.ModelToView(new PointF(p4.X - endTagWidth, p4.Y + endTagWidth));
+				tagEnd = printArea.ModelToView(new PointF(p4.X + endTagWidth, p4.Y - endTagWidth));
+				printArea.PrintDC.DrawLine( pen, tagStart, tagEnd );
 
 				textPoint = printArea.ModelToView(new PointF(p3.X - Settings.dimensionTextOffset, p3.Y + (p4.Y - p3.Y) / 2));
 			}
