@@ -143,14 +143,14 @@ namespace DXFEditor.Entities
 					// The angle from the positive X axis comes back in 0 to 180, so points below
 					// the center are mirrored to cover 0 to 360. Example: 90 below the center
 					// becomes 270.
-					alpha = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, this.editedHandlePos));
+					alpha = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, this.editedHandlePos));
 					if(this.editedHandlePos.Y < point.Y)
 						alpha = 360.0f - alpha; // correct alpha
 					// calculate sweepAngle depending on the clockwise direction of the creation
 					float sweep;
 					// During insertion the preview runs from the cursor angle back to the fixed
 					// start angle, matching the sweep that FinishInserting stores.
-					sweep = (float)Utils.GetClockwiseAngleDistance(alpha, startAngle);
+					sweep = Utils.GetClockwiseAngleDistance(alpha, startAngle);
 					// draw the arc
 					graphics.DrawArc(drawPen, transformedCircle, 360.0f - alpha, sweep);
 					graphics.DrawLine(Settings.EditLinePen, view.ModelToView(point), view.ModelToView(this.editedHandlePos));
@@ -174,20 +174,20 @@ namespace DXFEditor.Entities
 				{
 					// draw the edit arc
 					graphics.DrawArc(editPen, transformedCircle, 360.0f - (startAngle + sweepAngle), sweepAngle);
-					// set new owning angle
-					float owningAngle = 360.0f - (startAngle + sweepAngle);
-					if(owningAngle < 0)
-						owningAngle = owningAngle + 360.0f;
+					// set new draw start angle
+					float drawStartAngle = 360.0f - (startAngle + sweepAngle);
+					if(drawStartAngle < 0)
+						drawStartAngle = drawStartAngle + 360.0f;
 
 					// set new startAngle
-					float newStartAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
+					float newStartAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
 					if(editedHandlePos.Y < point.Y)
 						newStartAngle = 360 - newStartAngle;
 					// calculate new sweep angle
-					float newSweepAngle = (float)Utils.GetClockwiseAngleDistance(360.0f - owningAngle, newStartAngle);
-					Console.WriteLine("DrawStart: " + owningAngle + ", NewAngle: " + newStartAngle + ", Sweep: " + newSweepAngle);
+					float newSweepAngle = Utils.GetClockwiseAngleDistance(360.0f - drawStartAngle, newStartAngle);
+					Console.WriteLine("DrawStart: " + drawStartAngle + ", NewAngle: " + newStartAngle + ", Sweep: " + newSweepAngle);
 					// draw the arc
-					graphics.DrawArc(p, transformedCircle, owningAngle, newSweepAngle); // do not multiply with 360, because sweepAngle is angle!!!
+					graphics.DrawArc(p, transformedCircle, drawStartAngle, newSweepAngle); // do not multiply with 360, because sweepAngle is angle!!!
 					// draw the edit lines
 					graphics.DrawLine(Settings.EditLinePen, center.X, center.Y, handlePos.X, handlePos.Y);
 				} // editedHandleNumber == 2
@@ -196,11 +196,11 @@ namespace DXFEditor.Entities
 					// draw the edit arc
 					graphics.DrawArc(editPen, transformedCircle, 360.0f - (startAngle + sweepAngle), sweepAngle);
 					// set new endAngle
-					float newEndAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
+					float newEndAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, editedHandlePos));
 					if(editedHandlePos.Y < point.Y)
 						newEndAngle = 360 - newEndAngle;
 					// calculate new sweep angle
-					float newSweepAngle = (float)Utils.GetClockwiseAngleDistance(newEndAngle, startAngle);
+					float newSweepAngle = Utils.GetClockwiseAngleDistance(newEndAngle, startAngle);
 					Console.WriteLine("startAnel: " + startAngle + ", NewAngle: " + newEndAngle + ", Sweep: " + newSweepAngle);
 					// draw the arc
 					graphics.DrawArc(p, transformedCircle, 360.0f - newEndAngle, newSweepAngle);
@@ -269,7 +269,7 @@ namespace DXFEditor.Entities
 				endPoint = this.editedHandlePos;
 
 			float alpha;
-			alpha = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
+			alpha = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
 			if(endPoint.Y < point.Y)
 				alpha = 360.0f - alpha; // correct alpha
 			// calculate sweepAngle depending on the clockwise direction of the creation
@@ -293,33 +293,33 @@ namespace DXFEditor.Entities
 
             // Only a moved center asks the controller for reapplication; angle and radius edits
             // keep the center in place.
-            bool wasReapplicationNecessary = false;
+            bool centerMoved = false;
 			if(editedHandleNumber == 1) // if handle1 was moved, update the EntityArc's point coordinate
 			{
 				point = endPoint;
-                wasReapplicationNecessary = true;
+                centerMoved = true;
 			}
 			else if(editedHandleNumber == 2) // if handle2 was moved, update the EntityArc's start angle
 			{
 				// set new refference line angle
-				float newStartAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
+				float newStartAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
 				if(endPoint.Y < point.Y)
 					newStartAngle = 360 - newStartAngle;
 				
 				// The end angle is taken before startAngle is overwritten, because the sweep is
 				// then rebuilt from the old end. Example: start 30, sweep 90, new start 60 gives
 				// end 120 and sweep 60.
-				float owningAngle = (startAngle + sweepAngle) % 360.0f;
+				float endAngle = (startAngle + sweepAngle) % 360.0f;
 				this.startAngle = newStartAngle; // save the new value
 				// calculate new sweep angle
-				this.sweepAngle = owningAngle - startAngle;
+				this.sweepAngle = endAngle - startAngle;
 				if(sweepAngle < 0)
 					sweepAngle = 360.0f + sweepAngle;
 			} // if handle2 was moved
 			else if(editedHandleNumber == 3) // if handle3 ist selcted
 			{
 				// calculate new sweep angle
-				float newEndAngle = (float)Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
+				float newEndAngle = Utils.Rad2Deg(Utils.GetAngle(new PointF(point.X + 1, point.Y), point, endPoint));
 				if(endPoint.Y < point.Y)
 					newEndAngle = 360 - newEndAngle;
 				// The start stays fixed and the sweep is wrapped into 0 to 360.
@@ -332,7 +332,7 @@ namespace DXFEditor.Entities
 				// calculate new radius
 				this.radius = (float)Math.Sqrt(Math.Pow(endPoint.X - point.X, 2) + Math.Pow(endPoint.Y - point.Y, 2));
 			}
-			this.EditingFinished(wasReapplicationNecessary); // Notify the EntityAreaController that the editing process is finished...
+			this.EditingFinished(centerMoved); // Notify the EntityAreaController that the editing process is finished...
 		}
 
 		/// <summary>
@@ -354,8 +354,7 @@ namespace DXFEditor.Entities
 			RectangleF arcRect = this.entityPath.GetBounds();
 			// A 1 by 1 rectangle at the center is added, so the bounds include the center even for
 			// a short arc far from it.
-			RectangleF pointRect = RectangleF.Union(arcRect, new RectangleF(this.point, new SizeF(1, 1))); // the center must also be counted...
-			return pointRect;
+			return RectangleF.Union(arcRect, new RectangleF(this.point, new SizeF(1, 1))); // the center must also be counted...
 		}
 
 		public override bool IntersectsWith(RectangleF rectangle, bool contained)
@@ -393,13 +392,11 @@ namespace DXFEditor.Entities
 			base.LoadDataFromStream(node, lineTypeList);
 			if(node["startAngle"] != null)
 			{
-				string val = node["startAngle"].InnerText;
-				this.startAngle = Utils.ParseFloat(val);
+				this.startAngle = Utils.ParseFloat(node["startAngle"].InnerText);
 			}
 			if(node["endAngle"] != null)
 			{
-				string val = node["endAngle"].InnerText;
-				float endAngle = Utils.ParseFloat(val);
+				float endAngle = Utils.ParseFloat(node["endAngle"].InnerText);
 				// This uses the startAngle loaded just above, or the current value when that
 				// element is missing. An end below the start is wrapped into 0 to 360.
 				this.sweepAngle = endAngle - startAngle;

@@ -102,11 +102,11 @@ namespace DXFEditor.Entities
 				foreach(Entity entity in block.Entities) // add the bounds of every child entity
 				{
 	                entity.UpdateEntityPath();
-	                RectangleF newedPathRectangle = entity.GetBoundingRectangle();
+	                RectangleF childBounds = entity.GetBoundingRectangle();
 	                // Child bounds are relative to the insertion point, so each is shifted by it
 	                // before being added.
-	                newedPathRectangle.Offset(this.point); // the entity's relative point is contained by the boundingRectangle
-					entityPath.AddRectangle(newedPathRectangle);
+	                childBounds.Offset(this.point); // the entity's relative point is contained by the boundingRectangle
+					entityPath.AddRectangle(childBounds);
 				}
 			}
             // Rotated and scaled about the insertion point, as the children are drawn. Model y
@@ -150,18 +150,15 @@ namespace DXFEditor.Entities
             // the rotation from the default constructor.
             if (node["scaleX"] != null)
             {
-                string val = node["scaleX"].InnerText;
-                this.scaleX = Utils.ParseFloat(val);
+                this.scaleX = Utils.ParseFloat(node["scaleX"].InnerText);
             }
             if (node["scaleY"] != null)
             {
-                string val = node["scaleY"].InnerText;
-                this.scaleY = Utils.ParseFloat(val);
+                this.scaleY = Utils.ParseFloat(node["scaleY"].InnerText);
             }
             if (node["rotationAngle"] != null)
             {
-                string val = node["rotationAngle"].InnerText;
-                this.rotationAngle = Utils.ParseFloat(val);
+                this.rotationAngle = Utils.ParseFloat(node["rotationAngle"].InnerText);
             }
         }
         #endregion
