@@ -741,7 +741,7 @@ namespace DXFEditor
 			// no default layer.
 			if (layerList.Count>0) 
 			{
-				SetActiveLayer((Layer)layerList[0]);
+				SetActiveLayer(layerList[0]);
 			}
 		}
 
@@ -778,7 +778,7 @@ namespace DXFEditor
 			LineType type;
 			for (int i=0; i<lineTypeList.Count; i++) 
 			{
-				type=(LineType)lineTypeList[i]; 
+				type=lineTypeList[i]; 
 				type.SaveToStream(writer);
 			}
 			writer.WriteEndElement();
@@ -966,7 +966,7 @@ namespace DXFEditor
 				// when there are no layers.
 				if (layerList.Count>0) 
 				{
-					return(((Layer)layerList[0]).SectorSize);
+					return(layerList[0].SectorSize);
 				}
 				else return(new Size(0,0));
 			}

@@ -573,13 +573,13 @@ namespace DXFEditor
 					{
 						// CurrentEntityNumber is shared and never reset here, so progress runs
 						// across every call in one load.
-						float progress2 = (float)(++Drawing.CurrentEntityNumber)/(float)Drawing.TotalEntities;
+						float progress2 = (float)(++Drawing.CurrentEntityNumber)/Drawing.TotalEntities;
 						progress2 = progress2 * 30;
 						progress = 70+(int)Math.Floor(progress2);
 					}
 					else
 					{
-						progress = (int)Math.Ceiling((float)(++Drawing.CurrentEntityNumber)/(float)Drawing.TotalEntities * 100);
+						progress = (int)Math.Ceiling((float)(++Drawing.CurrentEntityNumber)/Drawing.TotalEntities * 100);
 					}
 					
 					// The bar is only repainted when the whole-number position changes.

@@ -204,7 +204,7 @@ namespace DXFEditor
             float d = p3.Y - p2.Y - 0;
             float e = (float)Math.Sqrt(a * a + c * c);
             float f = (float)Math.Sqrt(b * b + d * d);
-            float g = (float)(a * b + c * d) / (e * f);
+            float g = (a * b + c * d) / (e * f);
             return (float)Math.Acos(g);
         }
         /*****************************************************************************/

@@ -244,14 +244,14 @@ namespace DXFEditor
         {
             // Scales a length only; the origin is not subtracted. For example, 2.5 units at zoom 4
             // gives 10 pixels.
-            return (int)Math.Round((double)(val * zoom));
+            return (int)Math.Round(val * zoom);
         }
 
         public Point ModelToView(PointF point)
         {
             // With origin (10,20), zoom 2 and a client height of 400, the model point (15,30) maps
             // to (10, 380).
-            return new Point((int)Math.Round((double)((point.X - originX) * zoom)), this.ClientRectangle.Height - (int)Math.Round((double)((point.Y - originY) * zoom)));
+            return new Point((int)Math.Round((point.X - originX) * zoom), this.ClientRectangle.Height - (int)Math.Round((point.Y - originY) * zoom));
         }
 
         public Rectangle ModelToView(RectangleF rectangle)
@@ -286,7 +286,7 @@ namespace DXFEditor
             Rectangle rectangle = this.ClientRectangle;
             Point center = new Point(rectangle.Width / 2, this.ClientRectangle.Height / 2);
             PointF func = ViewToModel(new Point(center.X, center.Y));
-            this.zoom = this.zoom + zoom / 3 * (float)delta / 500;
+            this.zoom = this.zoom + zoom / 3 * delta / 500;
             this.zoom = Math.Max(minZoomValue, zoom);
             this.zoom = Math.Min(maxZoomValue, zoom);
             // center.Y counts down from the top while origin counts up from the bottom, which are
@@ -361,7 +361,7 @@ namespace DXFEditor
             bool flag = false;
             // Raises the zoom in steps of 0.05 until one side would exceed the client area, then
             // backs off one step. If no step was taken, it shrinks the zoom by 10% instead.
-            while (rectangle.Height * this.zoom < (float)this.ClientSize.Height && rectangle.Width * this.zoom < (float)this.ClientSize.Width)
+            while (rectangle.Height * this.zoom < this.ClientSize.Height && rectangle.Width * this.zoom < this.ClientSize.Width)
             {
                 this.zoom = this.zoom + 0.05f;
                 flag = true;
@@ -408,7 +408,7 @@ namespace DXFEditor
         {
             // Converts a pixel drag into model units. The sign is inverted so the content follows
             // the mouse; y is flipped again in PanMove(SizeF).
-            this.PanMove(new SizeF((float)(-delta.Width) / this.zoom, (float)(-delta.Height) / this.zoom));
+            this.PanMove(new SizeF(-delta.Width / this.zoom, -delta.Height / this.zoom));
         }
         /// <summary>
         /// The delta is in model units. Width adds to originX and Height subtracts from originY.
@@ -545,7 +545,7 @@ namespace DXFEditor
             ViewArea mainView = this.drawing.MainView;
             // The delta is in this view's pixels, converted with this view's zoom and passed to
             // the main view as a model offset.
-            mainView.PanMove(new SizeF(this.ViewToModel((float)delta.Width), this.ViewToModel((float)delta.Height)));
+            mainView.PanMove(new SizeF(this.ViewToModel(delta.Width), this.ViewToModel(delta.Height)));
         }
         public void ZoomWindowZoom(int delta)
         {
