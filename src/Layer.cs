@@ -318,8 +318,7 @@ namespace DXFEditor
 		
 		public List<Entity> GetSelectedList()
 		{
-			List<Entity> result = entityList.GetSelectedList();
-			return result;
+			return entityList.GetSelectedList();
 		}
 
 		public List<Entity> GetEntitiesContainingPoint(PointF point)
@@ -332,8 +331,7 @@ namespace DXFEditor
 		{
 			// An empty layer reports the drawing bounds rather than an empty rectangle.
 			if (entityList.EntityCount == 0) return drawing.Bounds;
-			RectangleF result = entityList.GetBoundingRectangle();
-			return result;
+			return entityList.GetBoundingRectangle();
 		}
 		
 		#region Snapping

@@ -117,11 +117,9 @@ namespace DXFEditor
             
             PointF startPoint, endPoint;
 
-            RectangleF rectF = sectorMap[start.X, start.Y].BoundingRectangle;
-            startPoint = rectF.Location;
+            startPoint = sectorMap[start.X, start.Y].BoundingRectangle.Location;
 
-            RectangleF rectF2 = sectorMap[end.X, end.Y].BoundingRectangle;
-            endPoint = new PointF(rectF2.Right, sectorMap[end.X, end.Y].BoundingRectangle.Bottom);
+            endPoint = new PointF(sectorMap[end.X, end.Y].BoundingRectangle.Right, sectorMap[end.X, end.Y].BoundingRectangle.Bottom);
 
             sectorRect = new RectangleF(startPoint, new SizeF(endPoint.X - startPoint.X, endPoint.Y - startPoint.Y));
         }

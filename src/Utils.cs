@@ -40,8 +40,7 @@ namespace DXFEditor
         /*****************************************************************************/
         public static bool IsFileDXF(string fileName)
         {
-            CaseInsensitiveComparer StringComparer = new CaseInsensitiveComparer();
-            return StringComparer.Compare(Path.GetExtension(fileName), ".dxf") == 0;
+            return new CaseInsensitiveComparer().Compare(Path.GetExtension(fileName), ".dxf") == 0;
 
         }
         /*****************************************************************************/

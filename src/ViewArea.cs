@@ -283,8 +283,7 @@ namespace DXFEditor
         public void SetZoomLevel(int delta)
         {
             KeepLastView(this.Origin, this.zoom);
-            Rectangle rectangle = this.ClientRectangle;
-            Point center = new Point(rectangle.Width / 2, this.ClientRectangle.Height / 2);
+            Point center = new Point(this.ClientRectangle.Width / 2, this.ClientRectangle.Height / 2);
             PointF func = ViewToModel(new Point(center.X, center.Y));
             this.zoom = this.zoom + zoom / 3 * delta / 500;
             this.zoom = Math.Max(minZoomValue, zoom);
@@ -312,13 +311,11 @@ namespace DXFEditor
         /// </summary>
         public void ZoomToWindow(Rectangle rectangle)
         {
-            RectangleF func = ViewToModel(rectangle);
-            ZoomToRectangle(func);
+            ZoomToRectangle(ViewToModel(rectangle));
         }
         public void ZoomExtents()
         {
-            RectangleF func = drawing.GetBoundingRectangle();
-            ZoomBounds(func);
+            ZoomBounds(drawing.GetBoundingRectangle());
         }
         public void ZoomBounds()
         {
@@ -556,8 +553,7 @@ namespace DXFEditor
         }
         public Point GetCenter()
         {
-            Size clientSize = this.ClientSize;
-            return new Point(clientSize.Width / 2, this.ClientSize.Height / 2);
+            return new Point(this.ClientSize.Width / 2, this.ClientSize.Height / 2);
         }
         public void PerformSelection(Rectangle rectangle, bool shift, bool crossing)
         {
