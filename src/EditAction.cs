@@ -10,9 +10,9 @@ namespace DXFEditor
 		/// The new data is captured here, so this must be built after the edit is applied;
 		/// oldDataList must be in the same order as entities.
 		/// </summary>
-		public EditAction( ArrayList entities, ArrayList oldDataList, string c )
+		public EditAction( ArrayList entities, ArrayList oldDataList, string actionCaption )
 		{	editedEntityList = entities;
-			caption = c;
+			caption = actionCaption;
 
 			newEntityDataList = new ArrayList();
 			foreach( Entity entity in editedEntityList )

@@ -19,10 +19,10 @@ namespace DXFEditor
 	/// </summary>
 	public class Layer 
 	{
-		public Layer(string name, Drawing d)
+		public Layer(string name, Drawing ownerDrawing)
 		{
 			layerName = name;
-			drawing = d;
+			drawing = ownerDrawing;
 			visible = true;
 			frozen = false;
 			comment = "";
@@ -59,10 +59,10 @@ namespace DXFEditor
 			}
 			
 			List<Entity> selected = new List<Entity>();
-			EntityList temp = sectorMap[coordinates.X, coordinates.Y].Entities;
-			if (temp != null)
+			EntityList sectorEntities = sectorMap[coordinates.X, coordinates.Y].Entities;
+			if (sectorEntities != null)
 			{
-				foreach (Entity ent in temp)
+				foreach (Entity ent in sectorEntities)
 				{
 					ViewArea.SectorEntitiesTested++;
 					if (ent.Selected)
@@ -102,15 +102,15 @@ namespace DXFEditor
 			el.Clear();
 			
 			List<Entity> selected = new List<Entity>();
-			List<Entity> temp = sectorMap.GetEntitiesInRectangle(invalidateRect);
-			if (temp != null)
+			List<Entity> candidates = sectorMap.GetEntitiesInRectangle(invalidateRect);
+			if (candidates != null)
 			{
 				// The value from before the increment tags this pass. An entity that lies in
 				// several sectors comes back several times but is only tested once. The shared
 				// counter restarts at 0 after passing 10000.
 				int drawTest = Drawing.DrawTest++;
 				if(Drawing.DrawTest > 10000) Drawing.DrawTest = 0;
-				foreach (Entity ent in temp)
+				foreach (Entity ent in candidates)
 				{
 					if(ent.DrawTest != drawTest)
 					{
@@ -571,9 +571,9 @@ namespace DXFEditor
 					{
 						// CurrentEntityNumber is shared and never reset here, so progress runs
 						// across every call in one load.
-						float progress2 = (float)(++Drawing.CurrentEntityNumber)/Drawing.TotalEntities;
-						progress2 = progress2 * 30;
-						progress = 70+(int)Math.Floor(progress2);
+						float loadedShare = (float)(++Drawing.CurrentEntityNumber)/Drawing.TotalEntities;
+						loadedShare = loadedShare * 30;
+						progress = 70+(int)Math.Floor(loadedShare);
 					}
 					else
 					{

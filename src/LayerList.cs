@@ -46,12 +46,12 @@ namespace DXFEditor
 		{
 			get
 			{
-				int tmpCount = 0;
+				int count = 0;
 				foreach (Layer layer in layerList)
 				{
-					tmpCount += layer.EntityCount;
+					count += layer.EntityCount;
 				}
-				return tmpCount;
+				return count;
 			}
 		}
 

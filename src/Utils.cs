@@ -197,14 +197,14 @@ namespace DXFEditor
         /*****************************************************************************/
         public static float GetAngle(PointF p1, PointF p2, PointF p3)
         {
-            float a = p1.X - p2.X - 0;
-            float b = p3.X - p2.X - 0;
-            float c = p1.Y - p2.Y - 0;
-            float d = p3.Y - p2.Y - 0;
-            float e = (float)Math.Sqrt(a * a + c * c);
-            float f = (float)Math.Sqrt(b * b + d * d);
-            float g = (a * b + c * d) / (e * f);
-            return (float)Math.Acos(g);
+            float dx1 = p1.X - p2.X - 0;
+            float dx2 = p3.X - p2.X - 0;
+            float dy1 = p1.Y - p2.Y - 0;
+            float dy2 = p3.Y - p2.Y - 0;
+            float length1 = (float)Math.Sqrt(dx1 * dx1 + dy1 * dy1);
+            float length2 = (float)Math.Sqrt(dx2 * dx2 + dy2 * dy2);
+            float cosine = (dx1 * dx2 + dy1 * dy2) / (length1 * length2);
+            return (float)Math.Acos(cosine);
         }
         /*****************************************************************************/
         public static float ParseFloat(string input)

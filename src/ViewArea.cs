@@ -284,14 +284,14 @@ namespace DXFEditor
         {
             KeepLastView(this.Origin, this.zoom);
             Point center = new Point(this.ClientRectangle.Width / 2, this.ClientRectangle.Height / 2);
-            PointF func = ViewToModel(new Point(center.X, center.Y));
+            PointF modelCenter = ViewToModel(new Point(center.X, center.Y));
             this.zoom = this.zoom + zoom / 3 * delta / 500;
             this.zoom = Math.Max(minZoomValue, zoom);
             this.zoom = Math.Min(maxZoomValue, zoom);
             // center.Y counts down from the top while origin counts up from the bottom, which are
             // the same only because the point is the exact center.
-            this.originX = func.X - center.X / this.zoom;
-            this.originY = func.Y - center.Y / this.zoom;
+            this.originX = modelCenter.X - center.X / this.zoom;
+            this.originY = modelCenter.Y - center.Y / this.zoom;
             drawing.RefreshBirdView();
 
             DoZoomValueChangeEvent(this.zoom, this.viewAreaType);
@@ -355,23 +355,23 @@ namespace DXFEditor
         {
             KeepLastView(this.Origin, this.zoom);
             this.zoom = Math.Min(this.ClientSize.Height / rectangle.Height, this.ClientSize.Width / rectangle.Width);
-            bool flag = false;
+            bool stepped = false;
             // Raises the zoom in steps of 0.05 until one side would exceed the client area, then
             // backs off one step. If no step was taken, it shrinks the zoom by 10% instead.
             while (rectangle.Height * this.zoom < this.ClientSize.Height && rectangle.Width * this.zoom < this.ClientSize.Width)
             {
                 this.zoom = this.zoom + 0.05f;
-                flag = true;
+                stepped = true;
             }
-            if (flag)
+            if (stepped)
                 this.zoom = Math.Min(maxZoomValue, zoom - 0.05f);
             else
                 this.zoom = Math.Min(maxZoomValue, zoom * 0.9f);
-            Rectangle rectangle1 = this.ModelToView(rectangle);
+            Rectangle viewRectangle = this.ModelToView(rectangle);
             // Centers the rectangle. rectangle.Top is the smaller y, which in model space is the
             // bottom edge.
-            this.originX = rectangle.Left - (this.ViewToModel((this.ClientSize.Width - rectangle1.Width) / 2));
-            this.originY = rectangle.Top - (this.ViewToModel((this.ClientSize.Height - rectangle1.Height) / 2));
+            this.originX = rectangle.Left - (this.ViewToModel((this.ClientSize.Width - viewRectangle.Width) / 2));
+            this.originY = rectangle.Top - (this.ViewToModel((this.ClientSize.Height - viewRectangle.Height) / 2));
             this.drawing.RefreshBirdView();
             this.DoZoomValueChangeEvent(this.zoom, this.viewAreaType);
         }
@@ -424,8 +424,8 @@ namespace DXFEditor
 
                 DateTime begin = DateTime.Now;
                 Point sectorPoint1, sectorPoint2;
-                RectangleF about;
-                drawing.GetAffectedSectors(this.GetViewRectangle(), out sectorPoint1, out sectorPoint2, out about);
+                RectangleF sectorRectangle;
+                drawing.GetAffectedSectors(this.GetViewRectangle(), out sectorPoint1, out sectorPoint2, out sectorRectangle);
                 // If the needed sectors are already inside the buffer, only the blit offset moves
                 // and nothing is redrawn.
                 if (sectorPoint1.X >= this.backBuffer.SectorStart.X && sectorPoint1.Y >= this.backBuffer.SectorStart.Y && 
@@ -453,11 +453,11 @@ namespace DXFEditor
                     RectangleF modelSectorRectangle = this.backBuffer.SectorRect;
 
 
-                    Rectangle viewing = ModelToView(about);
+                    Rectangle viewing = ModelToView(sectorRectangle);
 
                     if (this.backBuffer != null)
                         this.backBuffer.Dispose();
-                    this.backBuffer = new BackBuffer(sectorPoint1, sectorPoint2, viewing, about, this.ClientSize);
+                    this.backBuffer = new BackBuffer(sectorPoint1, sectorPoint2, viewing, sectorRectangle, this.ClientSize);
                     DateTime now1 = DateTime.Now;
                     TimeSpan timeSpan1 = now1 - begin;
                     System.Console.WriteLine();
@@ -684,11 +684,11 @@ namespace DXFEditor
             if (drawing != null)
                 if (backBuffer != null)
                 {
-                    Rectangle contains = new Rectangle(0, 0, backBuffer.ViewSize.Width, backBuffer.ViewSize.Height);
+                    Rectangle bufferRectangle = new Rectangle(0, 0, backBuffer.ViewSize.Width, backBuffer.ViewSize.Height);
                     // If the invalid area extends past the buffer (for example after a resize), it
                     // does a full repaint; otherwise it just re-blits. The bird view's rectangle is
                     // not in the buffer, so it is drawn again either way.
-                    if (!contains.Contains(e.ClipRectangle))
+                    if (!bufferRectangle.Contains(e.ClipRectangle))
                     {
                         DoPainting();
                         drawing.RefreshBirdView();
