@@ -197,10 +197,10 @@ namespace DXFEditor
         /*****************************************************************************/
         public static float GetAngle(PointF p1, PointF p2, PointF p3)
         {
-            float dx1 = p1.X - p2.X - 0;
-            float dx2 = p3.X - p2.X - 0;
-            float dy1 = p1.Y - p2.Y - 0;
-            float dy2 = p3.Y - p2.Y - 0;
+            float dx1 = p1.X - p2.X;
+            float dx2 = p3.X - p2.X;
+            float dy1 = p1.Y - p2.Y;
+            float dy2 = p3.Y - p2.Y;
             float length1 = (float)Math.Sqrt(dx1 * dx1 + dy1 * dy1);
             float length2 = (float)Math.Sqrt(dx2 * dx2 + dy2 * dy2);
             float cosine = (dx1 * dx2 + dy1 * dy2) / (length1 * length2);
