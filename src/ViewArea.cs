@@ -432,15 +432,15 @@ namespace DXFEditor
                     sectorPoint2.X <= this.backBuffer.SectorEnd.X && sectorPoint2.Y <= this.backBuffer.SectorEnd.Y)
                 {
                     this.backBuffer.Offset = new Size(-this.ModelToView(this.backBuffer.SectorRect).X, -this.ModelToView(this.backBuffer.SectorRect).Y);
-                    DateTime now1 = DateTime.Now;
-                    TimeSpan timeSpan1 = now1 - begin;
+                    DateTime stepNow = DateTime.Now;
+                    TimeSpan stepDelay = stepNow - begin;
                     System.Console.WriteLine();
-                    System.Console.WriteLine("After setting offset, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    System.Console.WriteLine("After setting offset, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
 
                     PaintBackBuffer();
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                 }
                 else
                 {
@@ -458,10 +458,10 @@ namespace DXFEditor
                     if (this.backBuffer != null)
                         this.backBuffer.Dispose();
                     this.backBuffer = new BackBuffer(sectorPoint1, sectorPoint2, viewing, sectorRectangle, this.ClientSize);
-                    DateTime now1 = DateTime.Now;
-                    TimeSpan timeSpan1 = now1 - begin;
+                    DateTime stepNow = DateTime.Now;
+                    TimeSpan stepDelay = stepNow - begin;
                     System.Console.WriteLine();
-                    System.Console.WriteLine("After backBuffer construction, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    System.Console.WriteLine("After backBuffer construction, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                     this.backBuffer.Clear(this.BackColor);
                     for (int x = sectorPoint1.X; x <= sectorPoint2.X; x++)
                         for (int y = sectorPoint1.Y; y <= sectorPoint2.Y; y++)
@@ -473,9 +473,9 @@ namespace DXFEditor
                         }
                     
 
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After DrawSector, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After DrawSector, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
 
                     // Pastes the old bitmap at the screen position of its sector rectangle's
                     // corner.
@@ -483,16 +483,16 @@ namespace DXFEditor
                     this.backBuffer.DrawImage(modelBitmap, splitPoint.X, splitPoint.Y, true);
                     modelBitmap.Dispose();
 
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After DrawImage, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After DrawImage, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                     
                     this.backBuffer.Flush();
                     PaintBackBuffer();
 
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                 }
 
                 DateTime now = DateTime.Now;
