@@ -244,14 +244,14 @@ namespace DXFEditor
         {
             // Scales a length only; the origin is not subtracted. For example, 2.5 units at zoom 4
             // gives 10 pixels.
-            return (int)Math.Round((double)(val * zoom));
+            return (int)Math.Round(val * zoom);
         }
 
         public Point ModelToView(PointF point)
         {
             // With origin (10,20), zoom 2 and a client height of 400, the model point (15,30) maps
             // to (10, 380).
-            return new Point((int)Math.Round((double)((point.X - originX) * zoom)), this.ClientRectangle.Height - (int)Math.Round((double)((point.Y - originY) * zoom)));
+            return new Point((int)Math.Round((point.X - originX) * zoom), this.ClientRectangle.Height - (int)Math.Round((point.Y - originY) * zoom));
         }
 
         public Rectangle ModelToView(RectangleF rectangle)
@@ -283,16 +283,15 @@ namespace DXFEditor
         public void SetZoomLevel(int delta)
         {
             KeepLastView(this.Origin, this.zoom);
-            Rectangle rectangle = this.ClientRectangle;
-            Point center = new Point(rectangle.Width / 2, this.ClientRectangle.Height / 2);
-            PointF func = ViewToModel(new Point(center.X, center.Y));
-            this.zoom = this.zoom + zoom / 3 * (float)delta / 500;
+            Point center = new Point(this.ClientRectangle.Width / 2, this.ClientRectangle.Height / 2);
+            PointF modelCenter = ViewToModel(new Point(center.X, center.Y));
+            this.zoom = this.zoom + zoom / 3 * delta / 500;
             this.zoom = Math.Max(minZoomValue, zoom);
             this.zoom = Math.Min(maxZoomValue, zoom);
             // center.Y counts down from the top while origin counts up from the bottom, which are
             // the same only because the point is the exact center.
-            this.originX = func.X - center.X / this.zoom;
-            this.originY = func.Y - center.Y / this.zoom;
+            this.originX = modelCenter.X - center.X / this.zoom;
+            this.originY = modelCenter.Y - center.Y / this.zoom;
             drawing.RefreshBirdView();
 
             DoZoomValueChangeEvent(this.zoom, this.viewAreaType);
@@ -312,13 +311,11 @@ namespace DXFEditor
         /// </summary>
         public void ZoomToWindow(Rectangle rectangle)
         {
-            RectangleF func = ViewToModel(rectangle);
-            ZoomToRectangle(func);
+            ZoomToRectangle(ViewToModel(rectangle));
         }
         public void ZoomExtents()
         {
-            RectangleF func = drawing.GetBoundingRectangle();
-            ZoomBounds(func);
+            ZoomBounds(drawing.GetBoundingRectangle());
         }
         public void ZoomBounds()
         {
@@ -358,23 +355,23 @@ namespace DXFEditor
         {
             KeepLastView(this.Origin, this.zoom);
             this.zoom = Math.Min(this.ClientSize.Height / rectangle.Height, this.ClientSize.Width / rectangle.Width);
-            bool flag = false;
+            bool stepped = false;
             // Raises the zoom in steps of 0.05 until one side would exceed the client area, then
             // backs off one step. If no step was taken, it shrinks the zoom by 10% instead.
-            while (rectangle.Height * this.zoom < (float)this.ClientSize.Height && rectangle.Width * this.zoom < (float)this.ClientSize.Width)
+            while (rectangle.Height * this.zoom < this.ClientSize.Height && rectangle.Width * this.zoom < this.ClientSize.Width)
             {
                 this.zoom = this.zoom + 0.05f;
-                flag = true;
+                stepped = true;
             }
-            if (flag)
+            if (stepped)
                 this.zoom = Math.Min(maxZoomValue, zoom - 0.05f);
             else
                 this.zoom = Math.Min(maxZoomValue, zoom * 0.9f);
-            Rectangle rectangle1 = this.ModelToView(rectangle);
+            Rectangle viewRectangle = this.ModelToView(rectangle);
             // Centers the rectangle. rectangle.Top is the smaller y, which in model space is the
             // bottom edge.
-            this.originX = rectangle.Left - (this.ViewToModel((this.ClientSize.Width - rectangle1.Width) / 2));
-            this.originY = rectangle.Top - (this.ViewToModel((this.ClientSize.Height - rectangle1.Height) / 2));
+            this.originX = rectangle.Left - (this.ViewToModel((this.ClientSize.Width - viewRectangle.Width) / 2));
+            this.originY = rectangle.Top - (this.ViewToModel((this.ClientSize.Height - viewRectangle.Height) / 2));
             this.drawing.RefreshBirdView();
             this.DoZoomValueChangeEvent(this.zoom, this.viewAreaType);
         }
@@ -408,7 +405,7 @@ namespace DXFEditor
         {
             // Converts a pixel drag into model units. The sign is inverted so the content follows
             // the mouse; y is flipped again in PanMove(SizeF).
-            this.PanMove(new SizeF((float)(-delta.Width) / this.zoom, (float)(-delta.Height) / this.zoom));
+            this.PanMove(new SizeF(-delta.Width / this.zoom, -delta.Height / this.zoom));
         }
         /// <summary>
         /// The delta is in model units. Width adds to originX and Height subtracts from originY.
@@ -427,23 +424,23 @@ namespace DXFEditor
 
                 DateTime begin = DateTime.Now;
                 Point sectorPoint1, sectorPoint2;
-                RectangleF about;
-                drawing.GetAffectedSectors(this.GetViewRectangle(), out sectorPoint1, out sectorPoint2, out about);
+                RectangleF sectorRectangle;
+                drawing.GetAffectedSectors(this.GetViewRectangle(), out sectorPoint1, out sectorPoint2, out sectorRectangle);
                 // If the needed sectors are already inside the buffer, only the blit offset moves
                 // and nothing is redrawn.
                 if (sectorPoint1.X >= this.backBuffer.SectorStart.X && sectorPoint1.Y >= this.backBuffer.SectorStart.Y && 
                     sectorPoint2.X <= this.backBuffer.SectorEnd.X && sectorPoint2.Y <= this.backBuffer.SectorEnd.Y)
                 {
                     this.backBuffer.Offset = new Size(-this.ModelToView(this.backBuffer.SectorRect).X, -this.ModelToView(this.backBuffer.SectorRect).Y);
-                    DateTime now1 = DateTime.Now;
-                    TimeSpan timeSpan1 = now1 - begin;
+                    DateTime stepNow = DateTime.Now;
+                    TimeSpan stepDelay = stepNow - begin;
                     System.Console.WriteLine();
-                    System.Console.WriteLine("After setting offset, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    System.Console.WriteLine("After setting offset, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
 
                     PaintBackBuffer();
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                 }
                 else
                 {
@@ -456,15 +453,15 @@ namespace DXFEditor
                     RectangleF modelSectorRectangle = this.backBuffer.SectorRect;
 
 
-                    Rectangle viewing = ModelToView(about);
+                    Rectangle viewing = ModelToView(sectorRectangle);
 
                     if (this.backBuffer != null)
                         this.backBuffer.Dispose();
-                    this.backBuffer = new BackBuffer(sectorPoint1, sectorPoint2, viewing, about, this.ClientSize);
-                    DateTime now1 = DateTime.Now;
-                    TimeSpan timeSpan1 = now1 - begin;
+                    this.backBuffer = new BackBuffer(sectorPoint1, sectorPoint2, viewing, sectorRectangle, this.ClientSize);
+                    DateTime stepNow = DateTime.Now;
+                    TimeSpan stepDelay = stepNow - begin;
                     System.Console.WriteLine();
-                    System.Console.WriteLine("After backBuffer construction, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    System.Console.WriteLine("After backBuffer construction, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                     this.backBuffer.Clear(this.BackColor);
                     for (int x = sectorPoint1.X; x <= sectorPoint2.X; x++)
                         for (int y = sectorPoint1.Y; y <= sectorPoint2.Y; y++)
@@ -476,9 +473,9 @@ namespace DXFEditor
                         }
                     
 
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After DrawSector, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After DrawSector, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
 
                     // Pastes the old bitmap at the screen position of its sector rectangle's
                     // corner.
@@ -486,16 +483,16 @@ namespace DXFEditor
                     this.backBuffer.DrawImage(modelBitmap, splitPoint.X, splitPoint.Y, true);
                     modelBitmap.Dispose();
 
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After DrawImage, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After DrawImage, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                     
                     this.backBuffer.Flush();
                     PaintBackBuffer();
 
-                    now1 = DateTime.Now;
-                    timeSpan1 = now1 - begin;
-                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + timeSpan1.TotalMilliseconds.ToString() + " ms");
+                    stepNow = DateTime.Now;
+                    stepDelay = stepNow - begin;
+                    System.Console.WriteLine("After PaintBackBuffer, Drawn: " + Drawn.ToString() + ", Delay: " + stepDelay.TotalMilliseconds.ToString() + " ms");
                 }
 
                 DateTime now = DateTime.Now;
@@ -545,7 +542,7 @@ namespace DXFEditor
             ViewArea mainView = this.drawing.MainView;
             // The delta is in this view's pixels, converted with this view's zoom and passed to
             // the main view as a model offset.
-            mainView.PanMove(new SizeF(this.ViewToModel((float)delta.Width), this.ViewToModel((float)delta.Height)));
+            mainView.PanMove(new SizeF(this.ViewToModel(delta.Width), this.ViewToModel(delta.Height)));
         }
         public void ZoomWindowZoom(int delta)
         {
@@ -556,8 +553,7 @@ namespace DXFEditor
         }
         public Point GetCenter()
         {
-            Size clientSize = this.ClientSize;
-            return new Point(clientSize.Width / 2, this.ClientSize.Height / 2);
+            return new Point(this.ClientSize.Width / 2, this.ClientSize.Height / 2);
         }
         public void PerformSelection(Rectangle rectangle, bool shift, bool crossing)
         {
@@ -688,11 +684,11 @@ namespace DXFEditor
             if (drawing != null)
                 if (backBuffer != null)
                 {
-                    Rectangle contains = new Rectangle(0, 0, backBuffer.ViewSize.Width, backBuffer.ViewSize.Height);
+                    Rectangle bufferRectangle = new Rectangle(0, 0, backBuffer.ViewSize.Width, backBuffer.ViewSize.Height);
                     // If the invalid area extends past the buffer (for example after a resize), it
                     // does a full repaint; otherwise it just re-blits. The bird view's rectangle is
                     // not in the buffer, so it is drawn again either way.
-                    if (!contains.Contains(e.ClipRectangle))
+                    if (!bufferRectangle.Contains(e.ClipRectangle))
                     {
                         DoPainting();
                         drawing.RefreshBirdView();
