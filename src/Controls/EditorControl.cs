@@ -2319,7 +2319,7 @@ namespace DXFEditor.Controls
 		protected override void OnNotifyMessage(Message m)
 		{
 				int value;
-			if (m.Msg == 0x0401)
+			if (m.Msg == (int)DXFspec.WinMessage.WM_PROGRESS)
 			{
 				// The loadingDXF flag picks which band of the bar the converter's progress fills.
 				// While it is set, WParam maps to 0..70, leaving the rest of the bar for reading
