@@ -266,7 +266,7 @@ namespace DXFEditor.Controls
 		{
 			// Floor keeps offsets in the left or top margin negative before clamping. With 13
 			// pixel cells, x = -3 gives -1, then 0.
-			Point indexes = new Point((int)Math.Floor((float)x / (float)(boxSize.Width + 1)), (int)Math.Floor((float)y / (float)(boxSize.Height + 1)));
+			Point indexes = new Point((int)Math.Floor((float)x / (boxSize.Width + 1)), (int)Math.Floor((float)y / (boxSize.Height + 1)));
 
 			indexes.X = Math.Min(tableSize.Width - 1, indexes.X);
 			indexes.Y = Math.Min(tableSize.Height - 1, indexes.Y);

@@ -154,7 +154,7 @@ namespace DXFEditor.Forms
 				int height;
 				// Vertical centre of the row, using integer division. For example, Top 20 and
 				// Height 17 give 20 + 8 = 28.
-				height=e.Bounds.Top+(int)(e.Bounds.Height/2);
+				height=e.Bounds.Top+e.Bounds.Height/2;
 
 				e.Graphics.DrawLine(pen,e.Bounds.Left+2,height,e.Bounds.Right-2,height);
 			}

@@ -414,7 +414,7 @@ namespace DXFEditor.Forms
 			// The designer limits text height to 0.01–5 and decimals to 0–5. A stored value
 			// outside those limits throws ArgumentOutOfRangeException here.
 			this.numericUpDownTextHeight.Value = (decimal)Settings.dimensionTextHeight;
-			this.numericUpDownDecimals.Value = (decimal)Settings.dimensionDecimalPlaces;
+			this.numericUpDownDecimals.Value = Settings.dimensionDecimalPlaces;
 			// The combo item order must match the DimensionUnits enum values, because the index is
 			// cast both ways.
 			this.comboBoxUnits.SelectedIndex = (int)Settings.dimensionUnits;
