@@ -180,8 +180,7 @@ namespace DXFEditor.Controls
 
 				// The selected box is framed by a white band 4 pixels wide, with a black outline
 				// inside and outside it.
-				Rectangle rect2 = Rectangle.Inflate(rect, 4, 4);
-				e.Graphics.FillRectangle(Brushes.White, rect2);
+				e.Graphics.FillRectangle(Brushes.White, Rectangle.Inflate(rect, 4, 4));
 
 				e.Graphics.DrawRectangle(new Pen(Color.Black), new Rectangle(rect.Left - 1, rect.Top - 1, rect.Width + 1, rect.Height + 1));
 				e.Graphics.DrawRectangle(new Pen(Color.Black), new Rectangle(rect.Left - 5, rect.Top - 5, rect.Width + 9, rect.Height + 9));
@@ -217,7 +216,6 @@ namespace DXFEditor.Controls
 				// move.
 				if(index != focusedIndex)
 				{
-					Color color = DXFspec.CADcolor[index];
 					this.DoFocusedColorChange(index);
 										
 					focusedX = cellIndexes.X;

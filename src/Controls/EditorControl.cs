@@ -2327,8 +2327,7 @@ namespace DXFEditor.Controls
 				// case and 65 in the second.
 				if (loadingDXF)
 				{
-					IntPtr intPtr = m.WParam;
-					value = (int) Math.Ceiling(intPtr.ToInt32() * .7);
+					value = (int) Math.Ceiling(m.WParam.ToInt32() * .7);
 					// The bar only moves forward, so a smaller value arriving late cannot pull it
 					// back.
 					if (value > progressBar.Position)
