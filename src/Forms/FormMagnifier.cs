@@ -147,7 +147,7 @@ namespace DXFEditor.Forms
         Point screenPoint=this.viewAreaSource.PointToScreen(new Point(0,0));
         // Outer window position relative to the source client origin.
         int actualTop=this.Top-screenPoint.Y;
-        int actualLeft=this.Left-screenPoint.X;;
+        int actualLeft=this.Left-screenPoint.X;
 
         //Check out of top and left boundaries:
         if(actualTop<-hh)
