@@ -2219,18 +2219,18 @@ namespace DXFEditor.Controls
 				{
 					// This is true once an item for this entity type already exists, so its table
 					// is added there instead of to a new item.
-					bool newType = false;
+					bool typeFound = false;
 					// is dervived type one that is already in the list
 					foreach (SelectionComboItem sel in selectionCombo)
 					{
 						if (sel.EntityType == ent.GetType())
 						{
 							sel.AddPropertyTable(ent.GetProperties(drawing.LineTypes, false));
-							newType = true;
+							typeFound = true;
 							break;
 						}
 					}
-					if (!newType)
+					if (!typeFound)
 					{
 						SelectionComboItem item = new SelectionComboItem(ent.EntityType, ent.GetType());
 						item.AddPropertyTable(ent.GetProperties(drawing.LineTypes, false));
