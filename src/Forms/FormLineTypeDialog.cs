@@ -151,12 +151,12 @@ namespace DXFEditor.Forms
 				}
 				Pen pen=lineType.Pen;
 
-				int height;
+				int centerY;
 				// Vertical centre of the row, using integer division. For example, Top 20 and
 				// Height 17 give 20 + 8 = 28.
-				height=e.Bounds.Top+e.Bounds.Height/2;
+				centerY=e.Bounds.Top+e.Bounds.Height/2;
 
-				e.Graphics.DrawLine(pen,e.Bounds.Left+2,height,e.Bounds.Right-2,height);
+				e.Graphics.DrawLine(pen,e.Bounds.Left+2,centerY,e.Bounds.Right-2,centerY);
 			}
 			else if (e.ColumnIndex==2)
 			{
