@@ -124,9 +124,9 @@ namespace DXFEditor
 
 		private void ListViewLayers_DrawItem(object sender, System.Windows.Forms.DrawListViewItemEventArgs e)
 		{				
-			StringFormat alignRight = new StringFormat();
-			alignRight.Alignment = StringAlignment.Near;
-			alignRight.Trimming = StringTrimming.EllipsisPath;
+			StringFormat alignLeft = new StringFormat();
+			alignLeft.Alignment = StringAlignment.Near;
+			alignLeft.Trimming = StringTrimming.EllipsisPath;
 			Rectangle nameColRect;
 			
 			// Item text is drawn only within the first column, so a long name is trimmed with an
@@ -145,11 +145,11 @@ namespace DXFEditor
 				e.Graphics.FillRectangle(SystemBrushes.Highlight, e.Bounds);
 				e.DrawFocusRectangle();
 
-				e.Graphics.DrawString(e.Item.Text, Font, Brushes.White, nameColRect, alignRight);
+				e.Graphics.DrawString(e.Item.Text, Font, Brushes.White, nameColRect, alignLeft);
 			}
 			else
 			{
-				e.Graphics.DrawString(e.Item.Text, Font, Brushes.Black, nameColRect, alignRight);
+				e.Graphics.DrawString(e.Item.Text, Font, Brushes.Black, nameColRect, alignLeft);
 			}
 		}
 		
@@ -163,9 +163,9 @@ namespace DXFEditor
 
 		private void ListViewLayers_DrawSubItem(object sender, System.Windows.Forms.DrawListViewSubItemEventArgs e)
 		{
-			StringFormat alignRight = new StringFormat();
-			alignRight.Alignment = StringAlignment.Near;
-			alignRight.Trimming = StringTrimming.EllipsisPath;
+			StringFormat alignLeft = new StringFormat();
+			alignLeft.Alignment = StringAlignment.Near;
+			alignLeft.Trimming = StringTrimming.EllipsisPath;
 			
 			ListViewItemLayer lviLayer = (ListViewItemLayer)e.Item;
 			
@@ -186,21 +186,21 @@ namespace DXFEditor
 				case 5:
 					if ((e.ItemState & ListViewItemStates.Selected) != 0)
 					{
-						e.Graphics.DrawString(lviLayer.EntityCount.ToString(), Font, Brushes.White, e.Bounds, alignRight);
+						e.Graphics.DrawString(lviLayer.EntityCount.ToString(), Font, Brushes.White, e.Bounds, alignLeft);
 					}
 					else
 					{
-						e.Graphics.DrawString(lviLayer.EntityCount.ToString(), Font, Brushes.Black, e.Bounds, alignRight);
+						e.Graphics.DrawString(lviLayer.EntityCount.ToString(), Font, Brushes.Black, e.Bounds, alignLeft);
 					}
 					break;
 				case 6:
 					if ((e.ItemState & ListViewItemStates.Selected) != 0)
 					{
-						e.Graphics.DrawString(lviLayer.Comment.ToString(), Font, Brushes.White, e.Bounds, alignRight);
+						e.Graphics.DrawString(lviLayer.Comment.ToString(), Font, Brushes.White, e.Bounds, alignLeft);
 					}
 					else
 					{
-						e.Graphics.DrawString(lviLayer.Comment.ToString(), Font, Brushes.Black, e.Bounds, alignRight);
+						e.Graphics.DrawString(lviLayer.Comment.ToString(), Font, Brushes.Black, e.Bounds, alignLeft);
 					}
 					break;
 			}
