@@ -180,8 +180,7 @@ namespace DXFEditor.Controls
 
 				// The selected box is framed by a white band 4 pixels wide, with a black outline
 				// inside and outside it.
-				Rectangle rect2 = Rectangle.Inflate(rect, 4, 4);
-				e.Graphics.FillRectangle(Brushes.White, rect2);
+				e.Graphics.FillRectangle(Brushes.White, Rectangle.Inflate(rect, 4, 4));
 
 				e.Graphics.DrawRectangle(new Pen(Color.Black), new Rectangle(rect.Left - 1, rect.Top - 1, rect.Width + 1, rect.Height + 1));
 				e.Graphics.DrawRectangle(new Pen(Color.Black), new Rectangle(rect.Left - 5, rect.Top - 5, rect.Width + 9, rect.Height + 9));
@@ -217,7 +216,6 @@ namespace DXFEditor.Controls
 				// move.
 				if(index != focusedIndex)
 				{
-					Color color = DXFspec.CADcolor[index];
 					this.DoFocusedColorChange(index);
 										
 					focusedX = cellIndexes.X;
@@ -266,7 +264,7 @@ namespace DXFEditor.Controls
 		{
 			// Floor keeps offsets in the left or top margin negative before clamping. With 13
 			// pixel cells, x = -3 gives -1, then 0.
-			Point indexes = new Point((int)Math.Floor((float)x / (float)(boxSize.Width + 1)), (int)Math.Floor((float)y / (float)(boxSize.Height + 1)));
+			Point indexes = new Point((int)Math.Floor((float)x / (boxSize.Width + 1)), (int)Math.Floor((float)y / (boxSize.Height + 1)));
 
 			indexes.X = Math.Min(tableSize.Width - 1, indexes.X);
 			indexes.Y = Math.Min(tableSize.Height - 1, indexes.Y);

@@ -2219,18 +2219,18 @@ namespace DXFEditor.Controls
 				{
 					// This is true once an item for this entity type already exists, so its table
 					// is added there instead of to a new item.
-					bool newType = false;
+					bool typeFound = false;
 					// is dervived type one that is already in the list
 					foreach (SelectionComboItem sel in selectionCombo)
 					{
 						if (sel.EntityType == ent.GetType())
 						{
 							sel.AddPropertyTable(ent.GetProperties(drawing.LineTypes, false));
-							newType = true;
+							typeFound = true;
 							break;
 						}
 					}
-					if (!newType)
+					if (!typeFound)
 					{
 						SelectionComboItem item = new SelectionComboItem(ent.EntityType, ent.GetType());
 						item.AddPropertyTable(ent.GetProperties(drawing.LineTypes, false));
@@ -2319,7 +2319,7 @@ namespace DXFEditor.Controls
 		protected override void OnNotifyMessage(Message m)
 		{
 				int value;
-			if (m.Msg == 0x0401)
+			if (m.Msg == (int)DXFspec.WinMessage.WM_PROGRESS)
 			{
 				// The loadingDXF flag picks which band of the bar the converter's progress fills.
 				// While it is set, WParam maps to 0..70, leaving the rest of the bar for reading
@@ -2327,8 +2327,7 @@ namespace DXFEditor.Controls
 				// case and 65 in the second.
 				if (loadingDXF)
 				{
-					IntPtr intPtr = m.WParam;
-					value = (int) Math.Ceiling(intPtr.ToInt32() * .7);
+					value = (int) Math.Ceiling(m.WParam.ToInt32() * .7);
 					// The bar only moves forward, so a smaller value arriving late cannot pull it
 					// back.
 					if (value > progressBar.Position)
