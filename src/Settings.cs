@@ -30,15 +30,15 @@ namespace DXFEditor
 		/// </summary>
 		public enum ViGlobalKeys
 		{
-			CircleDPC = Keys.Escape,
-			MoveDPV_L = Keys.Left,
-			MoveDPV_R = Keys.Right,
-			MoveDPV_U = Keys.Up,
-			MoveDPV_D = Keys.Down,
-			ZoomIn1_1 = Keys.Add,
-			ZoomIn2_1 = Keys.Oemplus,
-			ZoomOut1_1 = Keys.Subtract,
-			ZoomOut2_1 = Keys.OemMinus
+			Cancel = Keys.Escape,
+			PanLeft = Keys.Left,
+			PanRight = Keys.Right,
+			PanUp = Keys.Up,
+			PanDown = Keys.Down,
+			ZoomInAdd = Keys.Add,
+			ZoomInPlus = Keys.Oemplus,
+			ZoomOutSubtract = Keys.Subtract,
+			ZoomOutMinus = Keys.OemMinus
 		}
 
 		public enum SelectShiftUsage

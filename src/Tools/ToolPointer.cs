@@ -481,27 +481,27 @@ namespace DXFEditor.Tools
 		{
 			switch (key)
 			{
-				case (int)Settings.ViGlobalKeys.CircleDPC:
+				case (int)Settings.ViGlobalKeys.Cancel:
 					Cancel();
 					break;
-				case (int)Settings.ViGlobalKeys.MoveDPV_L:
+				case (int)Settings.ViGlobalKeys.PanLeft:
 					viewArea.PanMove(new Size(-5, 0));
 					break;
-				case (int)Settings.ViGlobalKeys.MoveDPV_R:
+				case (int)Settings.ViGlobalKeys.PanRight:
 					viewArea.PanMove(new Size(5,0));
 					break;
-				case (int)Settings.ViGlobalKeys.MoveDPV_U:
+				case (int)Settings.ViGlobalKeys.PanUp:
 					viewArea.PanMove(new Size(0, -5));
 					break;
-				case (int)Settings.ViGlobalKeys.MoveDPV_D:
+				case (int)Settings.ViGlobalKeys.PanDown:
 					viewArea.PanMove(new Size(0, 5));
 					break;
-				case (int)Settings.ViGlobalKeys.ZoomIn1_1:
-				case (int)Settings.ViGlobalKeys.ZoomIn2_1:
+				case (int)Settings.ViGlobalKeys.ZoomInAdd:
+				case (int)Settings.ViGlobalKeys.ZoomInPlus:
 					viewArea.ZoomIn();
 					break;
-				case (int)Settings.ViGlobalKeys.ZoomOut1_1:
-				case (int)Settings.ViGlobalKeys.ZoomOut2_1:
+				case (int)Settings.ViGlobalKeys.ZoomOutSubtract:
+				case (int)Settings.ViGlobalKeys.ZoomOutMinus:
 					viewArea.ZoomOut();
 					break;
 				default:
